@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LanguageSetLoad : MonoBehaviour
+{
+	public LanguageSet languageSet;
+
+	void Awake()
+	{
+		LanguageSet.SetLanguaje(Application.systemLanguage);
+	}
+}
