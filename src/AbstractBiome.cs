@@ -4,3 +4,55 @@
 using UnityEngine;
 
 public delegate float NoiseFunction(int x, int y, int z, AbstractBiome biome, float match);
+
+/*
+ * Base of the world-generation biomes. Each biome sets the two noise octaves that shape its ground
+ * (horizontal and vertical scales, amplitudes) and the blocks of its surface, of the fill below it
+ * and of its plants. GetNoise gives the ground height a cell (x, y, z) is compared with, around the
+ * base line BiomeSelector gives the column; GetMaxHeight the highest ground the biome reaches over
+ * a base line; GetSurfaceBlock the block at height pos, depth cells under the surface.
+ */
+public abstract class AbstractBiome {
+	protected Landscape2.OpenSimplexNoise noise;
+
+	protected float zx_scale1;
+	protected float y_scale1;
+	protected float amplitude1;
+
+	protected float zx_scale2;
+	protected float y_scale2;
+	protected float amplitude2;
+
+	protected BlockData surfaceBlock;
+	protected BlockData fillBlock;
+	protected BlockData plant;
+
+	/// <summary>
+	/// The blocks biomes are made of, as found in the map's block set.
+	/// </summary>
+	protected BlockData air;
+	protected BlockData dirt;
+	protected BlockData wetDirt;
+	protected BlockData grass;
+	protected BlockData wetGrass;
+	protected BlockData sand;
+	protected BlockData stone;
+	protected BlockData snow;
+	protected BlockData pureSnow;
+
+	protected AbstractBiome(long seed) {
+		noise = new Landscape2.OpenSimplexNoise(seed);
+	}
+
+	public virtual float GetNoise(int x, int y, int z, float baseLine) {
+		throw new System.NotImplementedException();
+	}
+
+	public virtual int GetMaxHeight(float baseLine) {
+		throw new System.NotImplementedException();
+	}
+
+	public virtual BlockData GetSurfaceBlock(int pos, int depth) {
+		throw new System.NotImplementedException();
+	}
+}

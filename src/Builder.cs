@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
 
-public delegate void BlockSelection(Block block);
 
 public class Builder : MonoBehaviour {
 

@@ -2,11 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-public enum ControllerType {
-	PC_Keyboard_mouse,
-	Android_touch,
-	Android_VR_Joystick
-}
 public class CharacterInputController : MonoBehaviour {
 
 	public CharacterMotor motor;

@@ -2,16 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-public delegate void FadeCallBack();
-
-public enum GameState{ 
-			Menu,
-			Loading, 
-			Playing, 
-			Pause, 
-			Inventory, 
-			Death}
-
 public class GameSetup : MonoBehaviour {
 	public const int AmountSlot = 8;
 

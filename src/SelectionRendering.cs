@@ -200,7 +200,7 @@ public class SelectionRendering : MonoBehaviour {
 			x = selectedBlockPos.x - 0.5f - halfsizex;
 			actualSelectionPos.z = selectionPos.z;
 			actualSelectionPos.x = selectionPos.x;
-		} else if (playerDirection == BlockDirection.NONE) {
+		} else if (playerDirection == BlockDirection.Z_PLUS) {
 			z = selectedBlockPos.z + 0.5f - selectionSize.z;
 			x = selectedBlockPos.x + 0.5f  - selectionSize.x + halfsizex;
 			actualSelectionPos.z = -selectionPos.z;

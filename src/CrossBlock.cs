@@ -1,0 +1,5 @@
+/*
+ * Block drawn as two crossed planes (grass tufts, plants, fungi); it stands on the block below it.
+ */
+public class CrossBlock : Block {
+}
