@@ -1,7 +1,9 @@
 /*
  * Places the animals (cows) of the world.
  */
-public class AnimalGenerator {
+using UnityEngine;
+
+public class AnimalGenerator : MonoBehaviour {
 	/// <summary>
 	/// Height of a cow's position above the centre of the block it stands on: the block's top is
 	/// 0.5 above its centre.

@@ -2,7 +2,9 @@
  * Builds the world's chunks around the player on a background thread. Sizes count chunks: SizeX
  * by SizeZ for the world being played, worldSizes for the small, medium and large choices.
  */
-public class WorldGenerator {
+using UnityEngine;
+
+public class WorldGenerator : MonoBehaviour {
 	public static int SizeX;
 	public static int SizeZ;
 

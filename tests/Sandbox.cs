@@ -21,15 +21,22 @@ public static class Sandbox
 
 	/// <summary>Runs body on a thread named "main" after a clean start of the stand-in engine.</summary>
 	public static void Run(Action<string> body) {
+		OnMainThread(dir => {
+			Engine.Reset();
+			Application.persistentDataPath = dir;
+			new GameObject("GameSetup").AddComponent<GameSetup>().SetSDCardPath(dir);
+			body(dir);
+		});
+	}
+
+	/// <summary>Runs body on a thread named "main" with a new data folder.</summary>
+	public static void OnMainThread(Action<string> body) {
 		string dir = NewDataFolder();
 		Exception failure = null;
 		Thread main = new Thread(() => {
 			try {
-				Engine.Reset();
 				// A new start of the program: the thread manager has not run yet.
 				typeof(ThreadUnity.ThreadsManager).GetField("alreadyInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-				Application.persistentDataPath = dir;
-				new GameObject("GameSetup").AddComponent<GameSetup>().SetSDCardPath(dir);
 				body(dir);
 			} catch (Exception e) {
 				failure = e;

@@ -13,7 +13,8 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name = "";
+		string objectName = "";
+		public virtual string name { get { return objectName; } set { objectName = value; } }
 		internal bool destroyed;
 		public HideFlags hideFlags;
 
@@ -208,7 +209,9 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; private set; }
-		internal virtual void Attach(GameObject go) { gameObject = go; name = go.name; }
+		internal virtual void Attach(GameObject go) { gameObject = go; }
+		/// <summary>As in Unity, a component's name is its object's.</summary>
+		public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
