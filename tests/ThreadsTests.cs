@@ -29,7 +29,6 @@ public class ThreadsTests
 	[Fact]
 	public void SafeModeLogsTheWorkersException() {
 		Sandbox.Run(dir => {
-			Debug.Errors.Clear();
 			Thread worker = ThreadsManager.StartThread(() => {
 				ThreadsManager.ExecInMainThreadReturn(() => throw new System.InvalidOperationException("boom"), true);
 			});
@@ -39,6 +38,7 @@ public class ThreadsTests
 			}
 			Assert.False(worker.IsAlive);
 			Assert.Contains(Debug.Errors, e => e.StartsWith("boom"));
+			Debug.Errors.Clear();
 		});
 	}
 

@@ -193,7 +193,10 @@ namespace UnityEngine
 			return mi;
 		}
 
-		/// <summary>Calls a message method such as Update on a script if it has one.</summary>
+		/// <summary>
+		/// Calls a message method such as Update on a script if it has one. As in Unity, an
+		/// exception is logged and the frame goes on with the other scripts.
+		/// </summary>
 		internal static void Call(Behaviour b, string name) {
 			MethodInfo mi = FindMethod(b, name);
 			if (mi == null) return;
@@ -201,8 +204,8 @@ namespace UnityEngine
 			try {
 				result = mi.Invoke(b, null);
 			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
+				Debug.LogException(e.InnerException);
+				return;
 			}
 			// Start may be a coroutine, as in Unity.
 			if (result is IEnumerator routine && b is MonoBehaviour m) StartCoroutine(m, routine, null);
@@ -223,7 +226,14 @@ namespace UnityEngine
 			while (!c.done && c.stack.Count > 0) {
 				if (c.owner.destroyed) { c.done = true; break; }
 				IEnumerator top = c.stack.Peek();
-				if (!top.MoveNext()) {
+				bool more;
+				try {
+					more = top.MoveNext();
+				} catch (Exception e) {
+					Debug.LogException(e);
+					break;
+				}
+				if (!more) {
 					c.stack.Pop();
 					continue;
 				}
@@ -250,9 +260,6 @@ namespace UnityEngine
 
 		internal static void Invoke(MonoBehaviour target, string method, float time) {
 			invokes.Add(new Invocation { target = target, method = method, time = Time.time + time });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method) {
-			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
 		}
 
 		static List<Behaviour> Behaviours() {
@@ -284,7 +291,7 @@ namespace UnityEngine
 			CallAll("Update");
 			foreach (Invocation i in invokes.Where(i => i.time <= Time.time).ToList()) {
 				invokes.Remove(i);
-				if (!i.target.destroyed) FindMethod(i.target, i.method)?.Invoke(i.target, null);
+				if (!i.target.destroyed) Call(i.target, i.method);
 			}
 			ResumeCoroutines(y => y == null || (y is float t && t <= Time.time) || (y is Coroutine c && c.done)
 				|| !(y is float || y is Coroutine || y is WaitForFixedUpdate || y is WaitForEndOfFrame));

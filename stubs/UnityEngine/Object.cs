@@ -16,7 +16,6 @@ namespace UnityEngine
 		string objectName = "";
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 		internal bool destroyed;
-		public HideFlags hideFlags;
 
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public static bool operator ==(Object a, Object b) {
@@ -30,14 +29,11 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
-		public int GetInstanceID() { return GetHashCode(); }
-
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) {
 			if (IsNull(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -80,8 +76,6 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 	}
-
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public class GameObject : Object
 	{
@@ -184,8 +178,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		/// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
 		public static GameObject Find(string name) {
 			string[] parts = name.Trim('/').Split('/');
@@ -201,9 +193,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) {
-			return Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
 	}
 
 	public class Component : Object
@@ -213,7 +202,6 @@ namespace UnityEngine
 		/// <summary>As in Unity, a component's name is its object's.</summary>
 		public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -223,7 +211,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 	}
 
 	public class Behaviour : Component
@@ -263,7 +250,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) {
@@ -273,15 +259,8 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) {
 			foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine c in coroutines) if (c.stack.Contains(routine)) c.done = true;
-		}
-		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -76,7 +76,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 
 		internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit) {
 			hit = default(RaycastHit);
@@ -148,18 +147,7 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) {
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) {
-			RaycastHit h;
-			return Raycast(new Ray(origin, direction), out h, maxDistance);
-		}
 	}
-
-	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	/// <summary>An upright box of radius and height around center stands for Unity's capsule.</summary>
 	public class CharacterController : Collider
@@ -167,15 +155,10 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
-		public float stepOffset = 0.3f;
-		public float slopeLimit = 45f;
 		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 
-		public CollisionFlags Move(Vector3 motion) {
-			CollisionFlags flags = CollisionFlags.None;
-			Vector3 start = transform.position;
+		public void Move(Vector3 motion) {
+			isGrounded = false;
 			for (int axis = 0; axis < 3; axis++) {
 				if (motion[axis] == 0) continue;
 				Vector3 step = Vector3.zero;
@@ -192,18 +175,9 @@ namespace UnityEngine
 						transform.position += s;
 						if (Blocked()) transform.position -= s;
 					}
-					if (axis == 1) flags |= motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above;
-					else flags |= CollisionFlags.Sides;
+					if (axis == 1 && motion.y < 0) isGrounded = true;
 				}
 			}
-			isGrounded = (flags & CollisionFlags.Below) != 0;
-			collisionFlags = flags;
-			velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
-			return flags;
-		}
-		public bool SimpleMove(Vector3 speed) {
-			Move((speed + new Vector3(0, -9.81f, 0)) * Time.deltaTime);
-			return isGrounded;
 		}
 
 		bool Blocked() {

@@ -17,17 +17,12 @@ namespace UnityEngine
 		public const float Step = 0.02f;
 		public static float timeScale = 1f;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get { return Step * timeScale; } }
 		public static float unscaledDeltaTime { get { return Step; } }
-		public static float fixedDeltaTime { get { return Step; } }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 		internal static void Advance() {
 			time += deltaTime;
-			unscaledTime += Step;
 		}
-		internal static void Reset() { time = 0; unscaledTime = 0; timeScale = 1; }
+		internal static void Reset() { time = 0; timeScale = 1; }
 	}
 
 	public enum KeyCode
@@ -48,7 +43,6 @@ namespace UnityEngine
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	/// <summary>
@@ -65,7 +59,6 @@ namespace UnityEngine
 		static Dictionary<int, Vector2> lastFingers = new Dictionary<int, Vector2>();
 		static Touch[] current = new Touch[0];
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
 
 		public static void Hold(KeyCode key, int frames = 1) { holds["key:" + key] = frames; }
 		public static void HoldButton(string button, int frames = 1) { holds["button:" + button] = frames; }
@@ -88,7 +81,7 @@ namespace UnityEngine
 			}
 			List<Touch> list = new List<Touch>();
 			foreach (KeyValuePair<int, Vector2> f in fingers) {
-				Touch t = new Touch { fingerId = f.Key, position = f.Value, tapCount = 1 };
+				Touch t = new Touch { fingerId = f.Key, position = f.Value };
 				if (!lastFingers.ContainsKey(f.Key)) t.phase = TouchPhase.Began;
 				else {
 					t.deltaPosition = f.Value - lastFingers[f.Key];
@@ -105,18 +98,12 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return now.Contains("key:" + key); }
 		public static bool GetKeyDown(KeyCode key) { return now.Contains("key:" + key) && !before.Contains("key:" + key); }
-		public static bool GetKeyUp(KeyCode key) { return !now.Contains("key:" + key) && before.Contains("key:" + key); }
 		public static bool GetButton(string name) { return now.Contains("button:" + name); }
 		public static bool GetButtonDown(string name) { return now.Contains("button:" + name) && !before.Contains("button:" + name); }
-		public static bool GetButtonUp(string name) { return !now.Contains("button:" + name) && before.Contains("button:" + name); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
-		public static bool GetMouseButton(int b) { return GetButton("Fire" + (b + 1)); }
 		public static bool GetMouseButtonDown(int b) { return GetButtonDown("Fire" + (b + 1)); }
-		public static bool GetMouseButtonUp(int b) { return GetButtonUp("Fire" + (b + 1)); }
 		public static int touchCount { get { return current.Length; } }
 		public static Touch GetTouch(int index) { return current[index]; }
-		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 	}
 
 	public static class Screen
@@ -124,13 +111,11 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 800;
 		public static int sleepTimeout;
-		public static float dpi = 160;
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }
@@ -145,8 +130,6 @@ namespace UnityEngine
 
 	public enum SystemLanguage { English, Spanish, Portuguese, French, German, Italian, Russian, Chinese, Japanese, Unknown }
 
-	public enum RuntimePlatform { LinuxPlayer, Android, WindowsEditor }
-
 	public static class Application
 	{
 		static string dataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
@@ -158,13 +141,10 @@ namespace UnityEngine
 		}
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static bool isMobilePlatform;
 		public static void Quit() {
 			quitRequested = true;
 			Debug.Log("Application.Quit");
 		}
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	/// <summary>Preferences in the file PlayerPrefs.txt under persistentDataPath, one "kind key value" a line.</summary>
@@ -196,7 +176,6 @@ namespace UnityEngine
 		static void Set(string key, string value) { Values[key] = value; Save(); }
 		public static void SetInt(string key, int value) { Set(key, "i" + value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, "s" + value); }
 		public static int GetInt(string key, int defaultValue = 0) {
 			string v;
 			return Values.TryGetValue(key, out v) && v[0] == 'i' ? int.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
@@ -205,12 +184,7 @@ namespace UnityEngine
 			string v;
 			return Values.TryGetValue(key, out v) && v[0] == 'f' ? float.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
 		}
-		public static string GetString(string key, string defaultValue = "") {
-			string v;
-			return Values.TryGetValue(key, out v) && v[0] == 's' ? v.Substring(1) : defaultValue;
-		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
@@ -253,11 +227,8 @@ namespace UnityEngine
 		public static Action<string> Sink = s => { };
 		public static readonly List<string> Errors = new List<string>();
 		public static void Log(object message) { Sink("" + message); }
-		public static void LogWarning(object message) { Sink("warning: " + message); }
 		public static void LogError(object message) { Errors.Add("" + message); Sink("error: " + message); }
 		public static void LogException(Exception e) { LogError(e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	/// <summary>The phone side: ads, analytics, rating and sign-in calls are logged and do nothing else.</summary>

@@ -39,14 +39,11 @@ namespace UnityEngine
 			}
 			Engine.ActivationChanged(gameObject, before);
 		}
-		public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : 0; }
 		public void SetSiblingIndex(int index) {
 			if (parentT == null) return;
 			parentT.children.Remove(this);
 			parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this);
 		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		/// <summary>A child by name, or a path of names separated by '/'.</summary>
 		public Transform Find(string path) {
@@ -59,11 +56,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-		public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
-			return false;
 		}
 
 		public Vector3 lossyScale {
@@ -90,11 +82,7 @@ namespace UnityEngine
 			return new Vector3(s.x != 0 ? l.x / s.x : 0, s.y != 0 ? l.y / s.y : 0, s.z != 0 ? l.z / s.z : 0);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space space) { position += space == Space.Self ? rotation * t : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 		public void Rotate(Vector3 euler, Space space) {
 			Quaternion q = Quaternion.Euler(euler);
@@ -108,16 +96,10 @@ namespace UnityEngine
 			if (space == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void LookAt(Vector3 target) {
-			if (target != position) rotation = Quaternion.LookRotation(target - position);
-		}
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
-		public Vector2 anchorMin, anchorMax, pivot;
 	}
 }

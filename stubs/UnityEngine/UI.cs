@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<Action> listeners = new List<Action>();
 		public void AddListener(Action call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (Action a in listeners.ToArray()) a(); }
 	}
 
@@ -20,7 +19,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<Action<T>> listeners = new List<Action<T>>();
 		public void AddListener(Action<T> call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T value) { foreach (Action<T> a in listeners.ToArray()) a(value); }
 	}
 }
@@ -47,7 +45,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : Behaviour
 	{
-		public bool interactable = true;
 		/// <summary>The control that has the focus, as the event system keeps it.</summary>
 		public static Selectable selected;
 		public void Select() { selected = this; }
@@ -92,15 +89,13 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public readonly UnityEvent<string> onEndEdit = new UnityEvent<string>();
 		public string text = "";
 		public bool isFocused { get; private set; }
 		public void ActivateInputField() { isFocused = true; }
-		/// <summary>What typing TEXT and pressing return does.</summary>
+		/// <summary>What typing TEXT and leaving the field does.</summary>
 		public void Type(string value) {
 			text = value;
 			isFocused = false;
-			onEndEdit.Invoke(value);
 		}
 	}
 }
