@@ -21,7 +21,6 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static int building;
 		static int sceneToLoad = -1;
-		public static int frameCount { get; private set; }
 		public static int CurrentScene { get; private set; }
 
 		class Invocation { public MonoBehaviour target; public string method; public float time; }
@@ -48,7 +47,6 @@ namespace UnityEngine
 			Time.Reset();
 			building = 0;
 			sceneToLoad = -1;
-			frameCount = 0;
 		}
 
 		/// <summary>
@@ -311,7 +309,6 @@ namespace UnityEngine
 				LoadScene(s);
 			}
 			Time.Advance();
-			frameCount++;
 		}
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -45,7 +45,6 @@ namespace UnityEngine
 			colorValues = new Dictionary<string, Color>(source.colorValues);
 		}
 		public void SetColor(string property, Color value) { colorValues[property] = value; }
-		public Color GetColor(string property) { Color c; return colorValues.TryGetValue(property, out c) ? c : Color.white; }
 	}
 
 	public class Renderer : Component
