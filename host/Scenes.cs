@@ -61,9 +61,8 @@ public static partial class Scenes
 	// ---- scene 0: start-up ----
 
 	static void BuildStartup() {
-		GameObject setup = Obj("GameSetup", (Transform)null, typeof(GameSetup), typeof(LanguageSetLoad), typeof(Startup));
-		setup.GetComponent<LanguageSetLoad>().languageSet = setup.AddComponent<LanguageSet>();
-		MainCamera("Main Camera", null);
+		// GameSetup and the language first: Startup's prompts read both as they wake.
+		Obj("GameSetup", (Transform)null, typeof(GameSetup), typeof(LanguageSetLoad), typeof(Startup));
 	}
 
 	// ---- scene 1: main menu ----
