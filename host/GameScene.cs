@@ -177,6 +177,16 @@ public static partial class Scenes
 			go.GetComponent<Button>().onClick.AddListener(button.OnClick);
 			return go;
 		});
-
+		RegisterHandModels();
+		RegisterPrefabAssets();
+		RegisterCowAsset();
+		RegisterMapEditorAsset();
 	}
+
+	// The assets of the blocks' hand models, the prefab blocks, the cow and the map editor, each
+	// in its own file.
+	static partial void RegisterHandModels();
+	static partial void RegisterPrefabAssets();
+	static partial void RegisterCowAsset();
+	static partial void RegisterMapEditorAsset();
 }
