@@ -17,29 +17,34 @@ public class Prefab : MonoBehaviour {
 	protected BlockDirection direction;
 
 	public virtual void OnStart(PrefabBlock prefabBlock, BlockDirection direction, Vector3i dimensions, bool newBlock) {
-		throw new System.NotImplementedException();
+		this.direction = direction;
+		// BlockData lo crea en su celda; se queda ahi, sin giro propio
+		transform.position = GetTransformPosition();
 	}
 
+	/// <summary>
+	/// The chunk around it was built: the object shows.
+	/// </summary>
 	public virtual void OnBuild(Vector3i worldPos, BlockDirection direction) {
-		throw new System.NotImplementedException();
+		gameObject.SetActive(true);
 	}
 
 	public virtual void OnPrefabDestroy(bool save) {
-		throw new System.NotImplementedException();
+		Destroy(gameObject);
 	}
 
 	public virtual bool hasActionOnTouch() {
-		throw new System.NotImplementedException();
+		return false;
 	}
 
 	public virtual void OnTouch() {
-		throw new System.NotImplementedException();
+		// Sin accion por defecto
 	}
 
 	/// <summary>
 	/// The block cell the object stands in, from its transform position.
 	/// </summary>
 	protected Vector3i GetTransformPosition() {
-		throw new System.NotImplementedException();
+		return new Vector3i(transform.position);
 	}
 }
