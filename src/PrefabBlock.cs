@@ -5,26 +5,40 @@
  */
 public class PrefabBlock : Block {
 
+	private string prefabName;
+	private int sizeX, sizeY, sizeZ;
+	private PrefabReferencing referencing;
+
+	public PrefabBlock(EnumBlocks type, BlockPestania pestania, BlockGroup group, int flags, byte light, int tile,
+		string prefabName, int sizeX, int sizeY, int sizeZ, PrefabReferencing referencing)
+		: base(type, pestania, group, flags, light, tile) {
+		this.prefabName = prefabName;
+		this.sizeX = sizeX;
+		this.sizeY = sizeY;
+		this.sizeZ = sizeZ;
+		this.referencing = referencing;
+	}
+
 	public string GetPrefabName() {
-		throw new System.NotImplementedException();
+		return prefabName;
 	}
 
 	public int GetSizeX() {
-		throw new System.NotImplementedException();
+		return sizeX;
 	}
 
 	public int GetSizeY() {
-		throw new System.NotImplementedException();
+		return sizeY;
 	}
 
 	public int GetSizeZ() {
-		throw new System.NotImplementedException();
+		return sizeZ;
 	}
 
 	/// <summary>
 	/// The PrefabReferencing value as a byte: 0 floor, 1 walls, 2 ceiling, 3 none.
 	/// </summary>
 	public byte GetReferencing() {
-		throw new System.NotImplementedException();
+		return (byte)referencing;
 	}
 }

@@ -4,7 +4,14 @@
  */
 public class PrismBlock : StaircaseBlock {
 
+	private EnumBlocks associatedBlock;
+
+	public PrismBlock(EnumBlocks type, BlockPestania pestania, BlockGroup group, int flags, byte light, int tile, EnumBlocks associatedBlock)
+		: base(type, pestania, group, flags, light, tile) {
+		this.associatedBlock = associatedBlock;
+	}
+
 	public EnumBlocks GetAssociatedBlock() {
-		throw new System.NotImplementedException();
+		return associatedBlock;
 	}
 }

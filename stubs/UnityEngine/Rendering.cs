@@ -1,7 +1,7 @@
 /*
  * Stand-ins for Unity's rendering, audio and animation: there is no renderer, so these keep what
  * they are given (meshes, materials, colours, triggers, clips) and do nothing else. Mesh keeps its
- * arrays, which MeshCollider reads. Texture2D keeps RGBA pixels and encodes and
+ * arrays and submeshes, which MeshCollider reads. Texture2D keeps RGBA pixels and encodes and
  * decodes through StbImageWriteSharp and StbImageSharp; ReadPixels has no screen to read, so it
  * leaves the pixels blank.
  */
@@ -17,13 +17,29 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Vector3[] normals = new Vector3[0];
 		public Color[] colors = new Color[0];
+		public Vector2[] uv = new Vector2[0];
 		public int vertexCount { get { return vertices.Length; } }
+
+		/// <summary>The triangles of each submesh; triangles holds them all, one after another.</summary>
+		List<int[]> subMeshes = new List<int[]>();
+		public int subMeshCount {
+			get { return subMeshes.Count; }
+			set { while (subMeshes.Count < value) subMeshes.Add(new int[0]); subMeshes.RemoveRange(value, subMeshes.Count - value); }
+		}
+		public void SetTriangles(int[] indices, int submesh) {
+			subMeshes[submesh] = indices;
+			List<int> all = new List<int>();
+			foreach (int[] s in subMeshes) all.AddRange(s);
+			triangles = all.ToArray();
+		}
 
 		public void Clear() {
 			vertices = new Vector3[0];
 			triangles = new int[0];
 			normals = new Vector3[0];
 			colors = new Color[0];
+			uv = new Vector2[0];
+			subMeshes.Clear();
 		}
 	}
 
