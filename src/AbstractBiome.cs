@@ -39,20 +39,39 @@ public abstract class AbstractBiome {
 	protected BlockData stone;
 	protected BlockData snow;
 	protected BlockData pureSnow;
+	protected BlockData longGrass;
 
 	protected AbstractBiome(long seed) {
 		noise = new Landscape2.OpenSimplexNoise(seed);
+		BlockSet blockSet = Map.Instance.GetBlockSet();
+		air = new BlockData();
+		dirt = new BlockData(blockSet.GetBlock(EnumBlocks.Dirt));
+		wetDirt = new BlockData(blockSet.GetBlock(EnumBlocks.WetDirt));
+		grass = new BlockData(blockSet.GetBlock(EnumBlocks.Grass));
+		wetGrass = new BlockData(blockSet.GetBlock(EnumBlocks.WetGrass));
+		sand = new BlockData(blockSet.GetBlock(EnumBlocks.Sand));
+		stone = new BlockData(blockSet.GetBlock(EnumBlocks.Stone));
+		snow = new BlockData(blockSet.GetBlock(EnumBlocks.Snow));
+		pureSnow = new BlockData(blockSet.GetBlock(EnumBlocks.PureSnow));
+		longGrass = new BlockData(blockSet.GetBlock(EnumBlocks.LongGrass));
 	}
 
 	public virtual float GetNoise(int x, int y, int z, float baseLine) {
-		throw new System.NotImplementedException();
+		return (float)(baseLine + noise.Evaluate(x / zx_scale1, y / y_scale1, z / zx_scale1) * amplitude1 + noise.Evaluate(x / zx_scale2, y / y_scale2, z / zx_scale2) * amplitude2);
 	}
 
 	public virtual int GetMaxHeight(float baseLine) {
-		throw new System.NotImplementedException();
+		return (int)System.Math.Ceiling(baseLine + Mathf.Abs(amplitude1) + Mathf.Abs(amplitude2));
 	}
 
 	public virtual BlockData GetSurfaceBlock(int pos, int depth) {
-		throw new System.NotImplementedException();
+		return depth == 0 ? surfaceBlock : fillBlock;
+	}
+
+	/// <summary>
+	/// The plant that may stand on the biome's surface; empty for none.
+	/// </summary>
+	public BlockData GetPlant() {
+		return plant;
 	}
 }

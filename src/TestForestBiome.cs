@@ -14,10 +14,6 @@ internal class TestForestBiome : AbstractBiome {
 
 		surfaceBlock = wetGrass;
 		fillBlock = wetDirt;
-		plant = air;
-	}
-
-	public override float GetNoise(int x, int y, int z, float baseLine) {
-		throw new System.NotImplementedException();
+		plant = longGrass;
 	}
 }

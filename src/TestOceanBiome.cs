@@ -16,8 +16,4 @@ internal class TestOceanBiome : AbstractBiome {
 		fillBlock = stone;
 		plant = air;
 	}
-
-	public override float GetNoise(int x, int y, int z, float baseLine) {
-		throw new System.NotImplementedException();
-	}
 }

@@ -43,12 +43,39 @@ public static class Sandbox
 				Assert.Empty(Debug.Errors);
 			} catch (Exception e) {
 				failure = e;
+			} finally {
+				// A world still being built: its worker stops at its next look at the flag, once
+				// the frames have run what it waits for on the main thread.
+				WorldGenerator.ExecuteBuildingThread = false;
+				try { Engine.Frames(5); } catch (Exception) { }
 			}
 		}, 16 * 1024 * 1024);
 		main.Name = "main";
 		main.Start();
 		main.Join();
 		if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+	}
+
+	/// <summary>
+	/// Starts the program, picks world slot 0 in the menu (a new world unless the data folder holds
+	/// one) and runs frames until the game is being played.
+	/// </summary>
+	public static void Play(string dir, bool pc = true) {
+		Host.Start(dir, pc, 0);
+		Host.Execute("frames 3");
+		PlaySlot0();
+	}
+
+	/// <summary>From the main menu, picks world slot 0 and runs frames until it is being played.</summary>
+	public static void PlaySlot0() {
+		Host.Execute("click Canvas/WorldSlotContainer/Slot0");
+		// The world is built on a worker thread: its time depends on the machine, not on frames.
+		DateTime end = DateTime.Now.AddMinutes(2);
+		while (DateTime.Now < end && (Engine.CurrentScene != 2 || GameSetup.gameState != GameState.Playing)) {
+			Engine.Frame();
+			if (GameSetup.gameState == GameState.Loading) Thread.Sleep(1);
+		}
+		Assert.Equal(GameState.Playing, GameSetup.gameState);
 	}
 
 	/// <summary>Runs a coroutine of the saver to its end, as the callers' single yield allows.</summary>

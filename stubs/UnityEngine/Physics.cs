@@ -77,15 +77,55 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 
+		// The mesh's vertices in world space and their bounds, kept while the mesh and the pose stay.
+		Vector3[] worldVertices, cachedVertices;
+		Vector3 cachedPosition, cachedScale, boundsMin, boundsMax;
+		Quaternion cachedRotation;
+
+		Vector3[] WorldVertices() {
+			Vector3[] v = sharedMesh.vertices;
+			Vector3 p = transform.position, s = transform.lossyScale;
+			Quaternion r = transform.rotation;
+			if (v != cachedVertices || p != cachedPosition || s != cachedScale || r != cachedRotation) {
+				worldVertices = new Vector3[v.Length];
+				boundsMin = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+				boundsMax = -boundsMin;
+				for (int i = 0; i < v.Length; i++) {
+					worldVertices[i] = transform.TransformPoint(v[i]);
+					boundsMin = Vector3.Min(boundsMin, worldVertices[i]);
+					boundsMax = Vector3.Max(boundsMax, worldVertices[i]);
+				}
+				cachedVertices = v; cachedPosition = p; cachedScale = s; cachedRotation = r;
+			}
+			return worldVertices;
+		}
+
+		/// <summary>Slab test of the ray against the mesh's world bounds.</summary>
+		bool RayMeetsBounds(Ray ray, float maxDistance) {
+			WorldVertices();
+			float tmin = 0, tmax = maxDistance;
+			for (int i = 0; i < 3; i++) {
+				if (Math.Abs(ray.direction[i]) < 1e-9f) {
+					if (ray.origin[i] < boundsMin[i] || ray.origin[i] > boundsMax[i]) return false;
+					continue;
+				}
+				float t1 = (boundsMin[i] - ray.origin[i]) / ray.direction[i], t2 = (boundsMax[i] - ray.origin[i]) / ray.direction[i];
+				tmin = Math.Max(tmin, Math.Min(t1, t2));
+				tmax = Math.Min(tmax, Math.Max(t1, t2));
+				if (tmin > tmax) return false;
+			}
+			return true;
+		}
+
 		internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit) {
 			hit = default(RaycastHit);
-			if (sharedMesh == null) return false;
-			Vector3[] v = sharedMesh.vertices;
+			if (sharedMesh == null || !RayMeetsBounds(ray, maxDistance)) return false;
+			Vector3[] v = worldVertices;
 			int[] t = sharedMesh.triangles;
 			bool found = false;
 			float best = maxDistance;
 			for (int i = 0; i + 2 < t.Length; i += 3) {
-				Vector3 a = transform.TransformPoint(v[t[i]]), b = transform.TransformPoint(v[t[i + 1]]), c = transform.TransformPoint(v[t[i + 2]]);
+				Vector3 a = v[t[i]], b = v[t[i + 1]], c = v[t[i + 2]];
 				float dist;
 				if (RayTriangle(ray, a, b, c, out dist) && dist <= best) {
 					best = dist;
@@ -118,11 +158,12 @@ namespace UnityEngine
 		/// <summary>A triangle touches the box when their bounds overlap and its plane crosses the box.</summary>
 		internal override bool Overlaps(Vector3 min, Vector3 max) {
 			if (sharedMesh == null) return false;
-			Vector3[] v = sharedMesh.vertices;
+			Vector3[] v = WorldVertices();
+			if (!(min.x < boundsMax.x && max.x > boundsMin.x && min.y < boundsMax.y && max.y > boundsMin.y && min.z < boundsMax.z && max.z > boundsMin.z)) return false;
 			int[] t = sharedMesh.triangles;
 			Vector3 center = (min + max) * 0.5f, half = (max - min) * 0.5f;
 			for (int i = 0; i + 2 < t.Length; i += 3) {
-				Vector3 a = transform.TransformPoint(v[t[i]]), b = transform.TransformPoint(v[t[i + 1]]), c = transform.TransformPoint(v[t[i + 2]]);
+				Vector3 a = v[t[i]], b = v[t[i + 1]], c = v[t[i + 2]];
 				Vector3 tmin = Vector3.Min(a, Vector3.Min(b, c)), tmax = Vector3.Max(a, Vector3.Max(b, c));
 				if (!(min.x < tmax.x && max.x > tmin.x && min.y < tmax.y && max.y > tmin.y && min.z < tmax.z && max.z > tmin.z)) continue;
 				Vector3 n = Vector3.Cross(b - a, c - a);

@@ -19,10 +19,12 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get { return Step * timeScale; } }
 		public static float unscaledDeltaTime { get { return Step; } }
+		public static int frameCount { get; private set; }
 		internal static void Advance() {
 			time += deltaTime;
+			frameCount++;
 		}
-		internal static void Reset() { time = 0; timeScale = 1; }
+		internal static void Reset() { time = 0; timeScale = 1; frameCount = 0; }
 	}
 
 	public enum KeyCode
