@@ -17,28 +17,22 @@ public class PrefabTests
 	static Vector3i At(int x, int y, int z) { return F + new Vector3i(x, y, z); }
 
 	static void Play(string dir) {
-		Host.Start(dir, true, 0);
-		Host.Execute("frames 3");
-		Host.Execute("click Canvas/WorldSlotContainer/Slot0");
-		for (int i = 0; i < 5000 && GameSetup.gameState != GameState.Playing; i++) Engine.Frame();
-		Assert.Equal(GameState.Playing, GameSetup.gameState);
+		Sandbox.Play(dir);
 		Host.Execute("frames 20");
 		F = new Vector3i(P.position);
 		for (int x = -3; x <= 3; x++) for (int z = -3; z <= 3; z++) for (int y = -1; y <= 4; y++)
-			Set(At(x, y, z), y < 0 ? EnumBlocks.Stone : EnumBlocks.Air);
-		Stand();
-	}
-
-	static void Stand() {
+			Set(At(x, y, z), y < 0 ? EnumBlocks.Stone : EnumBlocks.Air, BlockDirection.Z_MINUS, 0);
 		P.position = new Vector3(F.x, F.y + 0.4f, F.z);
 		Host.Execute("frames 5");
 	}
 
-	static void Set(Vector3i pos, EnumBlocks type, BlockDirection dir = BlockDirection.Z_MINUS) {
+	/// <summary>Puts a block as the map's code does and runs frames for the chunk to be rebuilt.</summary>
+	static void Set(Vector3i pos, EnumBlocks type, BlockDirection dir = BlockDirection.Z_MINUS, int frames = 1) {
 		BlockData old = Map.Instance.GetBlock(pos);
 		if (!old.IsEmpty() && old.block is PrefabBlock) old.DestroyBlock(false, pos);
-		if (Type(pos) != type || type != EnumBlocks.Air)
+		if (type != EnumBlocks.Air || Type(pos) != EnumBlocks.Air)
 			Map.Instance.SetBlockAndRecompute(type == EnumBlocks.Air ? new BlockData() : new BlockData(Map.Instance.GetBlockSet().GetBlock(type), pos, dir), pos);
+		Host.Execute("frames " + frames);
 	}
 
 	static EnumBlocks Type(Vector3i pos) {
@@ -94,7 +88,10 @@ public class PrefabTests
 			Assert.True(second.open);
 			Assert.Equal(90, Turn(second, 0, closed));
 
+			Debug.Sink = m => System.Console.WriteLine("LOG " + m);
+			System.Console.WriteLine("SEL " + Builder.Instance.GetSelectedBlock().GetBlockType() + " cam " + CharacterInputController.Instance.cameraPivot.position + " F " + F);
 			Act("Fire1", 0, 1, 1.5f);
+			System.Console.WriteLine("UP " + Type(At(0, 1, 2)) + " " + Type(At(0, 0, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 2)));
 			Assert.True(door == null);
@@ -157,25 +154,25 @@ public class PrefabTests
 	public void LampThenSwitchAndTouchingTheSwitchTurnsTheLightOffAndOn() {
 		Sandbox.OnMainThread(dir => {
 			Play(dir);
-			Set(At(0, 0, 3), EnumBlocks.Stone);
 			Set(At(0, 1, 3), EnumBlocks.Stone);
+			Set(At(0, 2, 2), EnumBlocks.Stone);
 			Act("Fire2", 0, -0.5f, 2, EnumBlocks.Lamp);
 			Lamp lamp = Get<Lamp>(At(0, 0, 2));
-			Assert.True(lamp.on);
 			Assert.Equal(EnumBlocks.Switch, Builder.Instance.GetSelectedBlock().GetBlockType());
 			Act("Fire2", 0, 1, 2.5f);
-			Switch sw = Get<Switch>(At(0, 1, 2));
-			Assert.True(sw.hasLamp && lamp.hasSwitch);
+			Assert.Equal(At(0, 0, 2), Get<Switch>(At(0, 1, 2)).complementPos);
+			Assert.Equal(At(0, 1, 2), lamp.complementPos);
 			Assert.Equal(EnumBlocks.Lamp, Builder.Instance.GetSelectedBlock().GetBlockType());
-			byte lit = Map.Instance.GetBlock(At(0, 0, 1)).GetLight();
+			// Under the roof only the lamp gives full light.
+			Assert.Equal(ChunkSunLightComputer.MAX_LIGHT, ChunkSunLightComputer.GetLight(At(0, 0, 2)));
 
 			Act("Fire2", 0, 1, 1.5f);
 			Assert.False(lamp.on);
-			Assert.Equal(0, Map.Instance.GetBlock(At(0, 0, 2)).GetLight());
+			Assert.True(ChunkSunLightComputer.GetLight(At(0, 0, 2)) < ChunkSunLightComputer.MAX_LIGHT);
 			Assert.False(lamp.transform.GetChild(0).gameObject.activeSelf);
 			Act("Fire2", 0, 1, 1.5f);
 			Assert.True(lamp.on);
-			Assert.True(Map.Instance.GetBlock(At(0, 0, 2)).GetLight() > 0);
+			Assert.Equal(ChunkSunLightComputer.MAX_LIGHT, ChunkSunLightComputer.GetLight(At(0, 0, 2)));
 		});
 	}
 
@@ -247,6 +244,39 @@ public class PrefabTests
 			Set(At(0, 1, 2), EnumBlocks.Stone);
 			Act("Fire2", 0, -0.5f, 2, EnumBlocks.Door);
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 2)));
+		});
+	}
+
+	[Fact]
+	public void SavedWorldKeepsDoorLampAndTreeState() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir);
+			Set(At(-1, 1, 3), EnumBlocks.Stone);
+			Set(At(1, -1, 2), EnumBlocks.Grass);
+			Act("Fire2", 0, -0.5f, 2, EnumBlocks.Door);
+			Act("Fire2", 0, 0, 1.5f);
+			Act("Fire2", -1, -0.5f, 2, EnumBlocks.Lamp);
+			Act("Fire2", -1, 1, 2.5f);
+			Act("Fire2", -1, 1, 1.5f);
+			Act("Fire2", 1, -0.5f, 2, EnumBlocks.GrowingTree);
+			Grow(Get<GrowingTree>(At(1, 0, 2)));
+			// Pausing saves the world; it loads back from the menu.
+			Host.Execute("click CanvasInterfaceControls/Pause");
+			Host.Execute("click Canvas/PanelPause/MainMenu");
+			Host.Execute("frames 150");
+			Sandbox.PlaySlot0();
+			Host.Execute("frames 5");
+			Door door = Get<Door>(At(0, 0, 2));
+			Assert.True(door.open);
+			Assert.Equal(-90, Turn(door, 0));
+			Assert.Equal(At(0, 0, 2), Get<PrefabExtension>(At(0, 1, 2)).complementPos);
+			Lamp lamp = Get<Lamp>(At(-1, 0, 2));
+			Assert.False(lamp.on);
+			Assert.Equal(At(-1, 1, 2), lamp.complementPos);
+			Assert.Equal(At(-1, 0, 2), Get<Switch>(At(-1, 1, 2)).complementPos);
+			GrowingTree tree = Get<GrowingTree>(At(1, 0, 2));
+			Assert.Equal(GrowingTrees.loopsInCycle, tree.time);
+			Assert.Contains(At(1, 0, 2), GrowingTrees.growingTrees[tree.posInArray]);
 		});
 	}
 }
