@@ -68,7 +68,12 @@ public class PrefabTests
 	public void DoorOpensAndClosesASecondOneTheOtherWayAndDiggingTheTopRemovesIt() {
 		Sandbox.OnMainThread(dir => {
 			Play(dir);
+			// A door needs its upper cell free.
+			Set(At(0, 1, 2), EnumBlocks.Stone);
 			Act("Fire2", 0, -0.5f, 2, EnumBlocks.Door);
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 2)));
+			Set(At(0, 1, 2), EnumBlocks.Air);
+			Act("Fire2", 0, -0.5f, 2);
 			Assert.Equal(EnumBlocks.Door, Type(At(0, 0, 2)));
 			Assert.Equal(EnumBlocks.PrefabExtension, Type(At(0, 1, 2)));
 			Door door = Get<Door>(At(0, 0, 2));
@@ -88,10 +93,7 @@ public class PrefabTests
 			Assert.True(second.open);
 			Assert.Equal(90, Turn(second, 0, closed));
 
-			Debug.Sink = m => System.Console.WriteLine("LOG " + m);
-			System.Console.WriteLine("SEL " + Builder.Instance.GetSelectedBlock().GetBlockType() + " cam " + CharacterInputController.Instance.cameraPivot.position + " F " + F);
 			Act("Fire1", 0, 1, 1.5f);
-			System.Console.WriteLine("UP " + Type(At(0, 1, 2)) + " " + Type(At(0, 0, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 2)));
 			Assert.True(door == null);
@@ -234,16 +236,6 @@ public class PrefabTests
 				Assert.Equal(bed, Get<PrefabExtension>(foot).complementPos);
 				Set(bed, EnumBlocks.Air);
 			}
-		});
-	}
-
-	[Fact]
-	public void DoorNeedsItsUpperCellFree() {
-		Sandbox.OnMainThread(dir => {
-			Play(dir);
-			Set(At(0, 1, 2), EnumBlocks.Stone);
-			Act("Fire2", 0, -0.5f, 2, EnumBlocks.Door);
-			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 2)));
 		});
 	}
 
