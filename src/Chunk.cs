@@ -29,16 +29,15 @@ public class Chunk {
 	/// Position, in chunks, of the chunk holding that world block.
 	/// </summary>
 	public static Vector3i ToChunkPosition(Vector3i worldPos) {
-		// Division por defecto: -1 cae en el chunk -1, no en el 0.
-		return new Vector3i(Mathf.FloorToInt(worldPos.x / (float)SIZE), Mathf.FloorToInt(worldPos.y / (float)SIZE), Mathf.FloorToInt(worldPos.z / (float)SIZE));
+		// Division por defecto (el desplazamiento redondea hacia abajo): -1 cae en el chunk -1, no en el 0.
+		return new Vector3i(worldPos.x >> 4, worldPos.y >> 4, worldPos.z >> 4);
 	}
 
 	/// <summary>
 	/// Cell of that world block inside its chunk, 0 to 15 on each axis.
 	/// </summary>
 	public static Vector3i ToLocalPosition(Vector3i worldPos) {
-		Vector3i chunkPos = ToChunkPosition(worldPos);
-		return new Vector3i(worldPos.x - chunkPos.x * SIZE, worldPos.y - chunkPos.y * SIZE, worldPos.z - chunkPos.z * SIZE);
+		return new Vector3i(worldPos.x & (SIZE - 1), worldPos.y & (SIZE - 1), worldPos.z & (SIZE - 1));
 	}
 
 	public Vector3i ToWorldPosition(int x, int y, int z) {

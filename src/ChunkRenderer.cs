@@ -111,7 +111,9 @@ public class ChunkRenderer : MonoBehaviour {
 					} else {
 						for (int f = 0; f < 6; f++) {
 							CubeFace face = (CubeFace)f;
-							BlockData next = Map.Instance.GetBlock(worldPos + StaircaseBuilder.directions[f]);
+							Vector3i n = localPos + StaircaseBuilder.directions[f];
+							BlockData next = n.x >= 0 && n.y >= 0 && n.z >= 0 && n.x < Chunk.SIZE && n.y < Chunk.SIZE && n.z < Chunk.SIZE
+								? chunk.blocks[n.z, n.y, n.x] : Map.Instance.GetBlock(worldPos + StaircaseBuilder.directions[f]);
 							if (IsFaceVisible(data, next)) {
 								BuildFace(data, face, localPos, worldPos, mesh);
 							}

@@ -66,14 +66,21 @@ public static class ChunkSunLightComputer {
 		}
 		while (queue.Count > 0) {
 			Vector3i pos = queue.Dequeue();
-			int light = GetLight(pos);
+			Chunk own = Map.Instance.GetChunk(Chunk.ToChunkPosition(pos));
+			Vector3i ownLocal = Chunk.ToLocalPosition(pos);
+			int light = own == null ? MAX_LIGHT : own.light[ownLocal.z, ownLocal.y, ownLocal.x];
 			foreach (Vector3i dir in neighbours) {
 				Vector3i next = pos + dir;
-				Chunk chunk = Map.Instance.GetChunk(Chunk.ToChunkPosition(next));
+				Vector3i l = ownLocal + dir;
+				// La celda vecina suele estar en el mismo chunk.
+				Chunk chunk = own;
+				if (own == null || l.x < 0 || l.y < 0 || l.z < 0 || l.x >= Chunk.SIZE || l.y >= Chunk.SIZE || l.z >= Chunk.SIZE) {
+					chunk = Map.Instance.GetChunk(Chunk.ToChunkPosition(next));
+					l = Chunk.ToLocalPosition(next);
+				}
 				if (chunk == null) {
 					continue;
 				}
-				Vector3i l = Chunk.ToLocalPosition(next);
 				BlockData block = chunk.blocks[l.z, l.y, l.x];
 				int nextLight = light - LightComputerUtils.GetLightStep(block);
 				// Opaque cells neither take nor pass light.
