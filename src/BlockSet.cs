@@ -14,7 +14,7 @@ public class BlockSet : MonoBehaviour {
 		DOORS = BlockGroup.Doors, FENCEDOORS = BlockGroup.FenceDoors, FERTIL = BlockGroup.Fertil;
 	const PrefabReferencing FLOOR = PrefabReferencing.Floor, WALLS = PrefabReferencing.Walls, FREE = PrefabReferencing.None;
 	// Luz que dan los bloques que alumbran
-	const byte LIGHT = 15;
+	const byte LIGHT = ChunkSunLightComputer.MAX_LIGHT;
 
 	/// <summary>
 	/// Every block but Air, made once and shared by every BlockSet; the first four fill the quick

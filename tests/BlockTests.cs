@@ -69,4 +69,24 @@ public class BlockTests
 			Assert.Equal(2, Quads(Shown().sharedMesh));     // 63, a mineral drawn as a cross
 		});
 	}
+
+	[Fact]
+	public void InventoryListsEveryBlockOfEachTabAndTheQuickSlotsTheFirstFour() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			Block[] blocks = Map.Instance.GetBlockSet().GetBlocks();
+			// Panels in BlockPestania order; the hidden blocks (tab None) get no button.
+			string[] panels = { "Blocks1", "Objects", "Plants", "Blocks2", "Furniture" };
+			for (int tab = 0; tab < panels.Length; tab++) {
+				BlockButton[] buttons = GameObject.Find("Canvas/PanelInventory").transform.Find("PanelInventory" + panels[tab]).GetComponentsInChildren<BlockButton>(true);
+				Assert.Equal(blocks.Where(b => (int)b.GetBlockPestania() == tab), buttons.Select(b => b.GetBlock()));
+			}
+			for (int i = 0; i < 4; i++) {
+				BlockFastInventoryButton slot = GameObject.Find("Canvas/PanelFastInventory/Slot" + i).GetComponent<BlockFastInventoryButton>();
+				Assert.Same(blocks[i], slot.block);
+				Assert.Equal(24, slot.Cube.GetComponent<MeshFilter>().sharedMesh.vertexCount);
+			}
+			Assert.Equal(24, GameObject.Find("Player/Main Camera/PlayerMesh/Hand").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+		});
+	}
 }
