@@ -1,6 +1,7 @@
 /*
  * The blocks as the program shows them: the block screenshot tool (scene 3) stepping through the
- * set, the icon meshes of each kind, and the inventory of the game scene.
+ * set, the icon meshes of each kind, the inventory of the game scene; and the block rules the
+ * builder rests on (anchoring, occupiable water, the stair's full block).
  */
 using System.IO;
 using System.Linq;
@@ -77,6 +78,9 @@ public class BlockTests
 			Block[] blocks = Map.Instance.GetBlockSet().GetBlocks();
 			// Panels in BlockPestania order; the hidden blocks (tab None) get no button.
 			string[] panels = { "Blocks1", "Objects", "Plants", "Blocks2", "Furniture" };
+			BlockButton[] all = GameObject.Find("Canvas/PanelInventory").GetComponentsInChildren<BlockButton>(true);
+			Assert.Equal(blocks.Length - 2, all.Length);
+			Assert.DoesNotContain(all, b => b.GetBlock().GetBlockType() == EnumBlocks.PrefabExtension || b.GetBlock().GetBlockType() == EnumBlocks.Notpass);
 			for (int tab = 0; tab < panels.Length; tab++) {
 				BlockButton[] buttons = GameObject.Find("Canvas/PanelInventory").transform.Find("PanelInventory" + panels[tab]).GetComponentsInChildren<BlockButton>(true);
 				Assert.Equal(blocks.Where(b => (int)b.GetBlockPestania() == tab), buttons.Select(b => b.GetBlock()));
@@ -87,6 +91,70 @@ public class BlockTests
 				Assert.Equal(24, slot.Cube.GetComponent<MeshFilter>().sharedMesh.vertexCount);
 			}
 			Assert.Equal(24, GameObject.Find("Player/Main Camera/PlayerMesh/Hand").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+		});
+	}
+
+	static Block At(Vector3i cell) { return Map.Instance.GetBlock(cell).block; }
+
+	/// <summary>Puts the selected block, or digs, with the camera three cells from cell along from, looking at it.</summary>
+	static void Touch(Vector3i cell, Vector3 from, bool dig = false) {
+		Transform camera = Camera.main.transform;
+		camera.position = (Vector3)cell + from * 3;
+		camera.rotation = Quaternion.LookRotation(-from);
+		Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		if (dig) Builder.Instance.Dig(centre); else Builder.Instance.touchBlock(centre);
+		Host.Execute("frames 1");
+	}
+
+	[Fact]
+	public void AnchoredBlocksHangOnTheirNeighbourAndFallWithIt() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			Vector3i stone = new Vector3i(20, 240, 20);
+			Map.Instance.SetBlockAndRecompute(new BlockData(Map.Instance.GetBlockSet().GetBlock(EnumBlocks.Stone)), stone);
+			Host.Execute("frames 1");
+
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Plant1);
+			Touch(stone, Vector3.up);
+			Touch(stone, Vector3.left);      // a plant only stands on a block
+			Assert.Equal(EnumBlocks.Plant1, At(stone + Vector3i.up).GetBlockType());
+			Assert.Equal(BlockDirection.Y_MINUS, Map.Instance.GetBlock(stone + Vector3i.up).GetDirection());
+			Assert.Null(At(stone + Vector3i.left));
+
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Ladder);
+			Touch(stone, Vector3.right);
+			Assert.Equal(BlockDirection.X_MINUS, Map.Instance.GetBlock(stone + Vector3i.right).GetDirection());
+
+			Touch(stone, Vector3.down, true);
+			Assert.Null(At(stone));
+			Assert.Null(At(stone + Vector3i.up));
+			Assert.Null(At(stone + Vector3i.right));
+		});
+	}
+
+	[Fact]
+	public void StairsStackIntoTheirFullBlockAndWaterGivesWay() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			Vector3i stone = new Vector3i(20, 240, 20);
+			BlockSet set = Map.Instance.GetBlockSet();
+			Map.Instance.SetBlockAndRecompute(new BlockData(set.GetBlock(EnumBlocks.Stone)), stone);
+			Map.Instance.SetBlockAndRecompute(new BlockData(set.GetBlock(EnumBlocks.Water)), stone + Vector3i.up);
+			Host.Execute("frames 1");
+
+			// The stair takes the water's cell: water may be replaced in place.
+			Builder.Instance.SetSelectedBlock(EnumBlocks.StonePrism);
+			Touch(stone, Vector3.up);
+			Assert.Equal(EnumBlocks.StonePrism, At(stone + Vector3i.up).GetBlockType());
+			// Only the same stair goes on a stair, and it makes the full block.
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Bricks);
+			Touch(stone + Vector3i.up, Vector3.up);
+			Assert.Null(At(stone + new Vector3i(0, 2, 0)));
+			Builder.Instance.SetSelectedBlock(EnumBlocks.StonePrism);
+			Touch(stone + Vector3i.up, Vector3.up);
+			Assert.Equal(EnumBlocks.Stone, At(stone + Vector3i.up).GetBlockType());
+			Assert.Null(At(stone + new Vector3i(0, 2, 0)));
+			Assert.Equal(EnumBlocks.StonePrism, Builder.Instance.GetSelectedBlock().GetBlockType());
 		});
 	}
 }
