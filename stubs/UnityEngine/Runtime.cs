@@ -141,7 +141,10 @@ namespace UnityEngine
 			get { return dataPath; }
 			set { dataPath = value; PlayerPrefs.Reload(); }
 		}
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
+		/// <summary>From the machine's locale, as Unity takes it from the system's: LANG es_ES.UTF-8 is Spanish, any other English.</summary>
+		public static SystemLanguage systemLanguage {
+			get { return (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("es") ? SystemLanguage.Spanish : SystemLanguage.English; }
+		}
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		public static void Quit() {
 			quitRequested = true;
