@@ -113,7 +113,7 @@ public class InterfaceTests
 			Assert.Equal(GameState.Playing, GameSetup.gameState);
 
 			// Only the four quick slots can be chosen.
-			ui.ChangeFastInventorySelected(9);
+			ui.ChangeFastInventorySelected(4);
 			Assert.Same(ui.fastInventory[3].block, Builder.Instance.GetSelectedBlock());
 			ui.ChangeFastInventorySelected(-1);
 			Assert.Equal(slot0.GetBlockType(), ui.GetBlockActive());
