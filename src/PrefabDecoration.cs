@@ -5,43 +5,6 @@
 public class PrefabDecoration : Prefab {
 
 	/// <summary>
-	/// Offsets of the cells other than the placed one, filled with PrefabExtension pieces.
-	/// </summary>
-	Vector3i[] extensions;
-
-	public override void OnStart(PrefabBlock prefabBlock, BlockDirection direction, Vector3i dimensions, bool newBlock) {
-		base.OnStart(prefabBlock, direction, dimensions, newBlock);
-
-		Vector3i pos = GetTransformPosition();
-		BlockSet set = Map.Instance.GetBlockSet();
-		Vector3i[] cells = GetExtensionsPositions(direction, dimensions, prefabBlock.GetReferencing() == (byte)PrefabReferencing.Walls);
-		extensions = new Vector3i[cells.Length - 1];
-		System.Array.Copy(cells, 1, extensions, 0, extensions.Length);
-
-		// Como la cama: cada celda extra apunta a esta, y al colocarlo se recalcula y se guarda su chunk
-		foreach (Vector3i dif in extensions) {
-			BlockData extensionPiece = new BlockData(set.GetBlock(EnumBlocks.PrefabExtension), pos + dif);
-			extensionPiece.associatedObject.GetComponent<PrefabExtension>().complementPos = pos;
-
-			if (newBlock) {
-				Map.Instance.SetBlockAndRecompute(extensionPiece, pos + dif);
-				ChunkSaver.CheckForSave(Map.Instance.GetChunkPosition(pos + dif));
-			} else {
-				Map.Instance.SetBlock(extensionPiece, pos + dif);
-			}
-		}
-	}
-
-	public override void OnPrefabDestroy(bool save) {
-		foreach (Vector3i dif in extensions) {
-			Vector3i pos = GetTransformPosition() + dif;
-			Map.Instance.GetBlock(pos).DestroyBlock(save, pos, false);
-		}
-
-		base.OnPrefabDestroy(save);
-	}
-
-	/// <summary>
 	/// Offsets of every cell a prefab of the given size fills when placed with that facing, the
 	/// placed cell (0, 0, 0) included; onWall lays the cells out for a prefab hanging on a wall.
 	/// </summary>
