@@ -50,7 +50,11 @@ public static partial class Scenes
 		tod.MiddayAmbientLight = Color.white;
 
 		// The player; Builder wakes before CharacterInputController, which selects a block through it.
-		player.AddComponent<CharacterController>();
+		// Builder.IsNotOccupied keeps blocks 0.92 away across and 1.42 up or down from the
+		// player's position: the body fits inside that.
+		CharacterController body = player.AddComponent<CharacterController>();
+		body.radius = 0.4f;
+		body.height = 1.8f;
 		player.AddComponent<CharacterMotor>();
 		player.AddComponent<TNTExplosions>();
 		Builder builder = player.AddComponent<Builder>();
