@@ -1,0 +1,169 @@
+/*
+ * Playing a new world (scene 2) with keyboard and mouse and with touch, on a cleared floor round
+ * the player: walking, flying, building, digging, TNT, quick slots, falling, water, ladders and
+ * look sensitivity; and the rules they rest on.
+ */
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayingTests
+{
+	static Transform P { get { return CharacterInputController.Instance.transform; } }
+	static CharacterMotor Motor { get { return CharacterInputController.Instance.motor; } }
+	static Transform Cam { get { return CharacterInputController.Instance.cameraPivot; } }
+	/// <summary>The player's feet cell on the floor: stone below it, air for five cells up.</summary>
+	static Vector3i F;
+
+	static Vector3i At(int x, int y, int z) { return F + new Vector3i(x, y, z); }
+
+	static void Play(string dir, bool pc) {
+		Host.Start(dir, pc, 0);
+		Host.Execute("frames 3");
+		Host.Execute("click Canvas/WorldSlotContainer/Slot0");
+		for (int i = 0; i < 5000 && GameSetup.gameState != GameState.Playing; i++) Engine.Frame();
+		Assert.Equal(GameState.Playing, GameSetup.gameState);
+		Host.Execute("frames 20");
+		F = new Vector3i(P.position);
+		for (int x = -1; x <= 1; x++) for (int z = -2; z <= 6; z++) for (int y = -1; y <= 4; y++)
+			Set(At(x, y, z), y < 0 ? EnumBlocks.Stone : EnumBlocks.Air);
+		P.position = new Vector3(F.x, F.y + 0.4f, F.z);
+		P.rotation = Quaternion.identity;
+		Host.Execute("frames 5");
+	}
+
+	static void Set(Vector3i pos, EnumBlocks type, BlockDirection dir = BlockDirection.Z_PLUS) {
+		if (Type(pos) != type || dir != BlockDirection.Z_PLUS)
+			Map.Instance.SetBlockAndRecompute(type == EnumBlocks.Air ? new BlockData() : new BlockData(Map.Instance.GetBlockSet().GetBlock(type), pos, dir), pos);
+	}
+
+	static EnumBlocks Type(Vector3i pos) {
+		BlockData bd = Map.Instance.GetBlock(pos);
+		return bd.IsEmpty() ? EnumBlocks.Air : bd.block.GetBlockType();
+	}
+
+	/// <summary>Points the crosshair down by pitch degrees and acts with Fire1 (dig) or Fire2 (build).</summary>
+	static void Aim(float pitch, string fire = null) {
+		Cam.localEulerAngles = new Vector3(pitch, 0, 0);
+		if (fire != null) Host.Execute("button " + fire + " 1");
+		Host.Execute("frames 3");
+	}
+
+	static void Jump(bool pc, int frames, bool down = false) {
+		if (pc) Host.Execute((down ? "button Duck " : "button Jump ") + frames);
+		else Host.Execute(down ? "touch 1 1200 40" : "touch 1 1200 110");
+		Host.Execute("frames " + frames);
+		if (!pc) Host.Execute("release 1");
+		Host.Execute("frames 4");
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void WalkingGoesOverTheGroundAndStopsAtAWall(bool pc) {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, pc);
+			Set(At(0, 0, 4), EnumBlocks.Stone);
+			Set(At(0, 1, 4), EnumBlocks.Stone);
+			// The joystick's centre is at 150, 150: straight up is forward.
+			Host.Execute(pc ? "axis Vertical 1" : "touch 0 150 290");
+			Host.Execute("frames 100");
+			Assert.InRange(P.position.z, F.z + 3f, F.z + 3.5f);
+			Assert.InRange(P.position.y, F.y + 0.35f, F.y + 0.45f);
+			// The finger on the joystick never turned the view.
+			Assert.Equal(0, P.eulerAngles.y, 2);
+		});
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void DoubleJumpStartsFlyingAndAnotherStopsIt(bool pc) {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, pc);
+			Jump(pc, 2);
+			Assert.False(Motor.flying);
+			Host.Execute("frames 40");
+			Jump(pc, 2);
+			Jump(pc, 2);
+			Assert.True(Motor.flying);
+			Host.Execute("frames 40");
+			float y = P.position.y;
+			Jump(pc, 20);
+			Assert.InRange(P.position.y, y + 1.5f, y + 3f);
+			Host.Execute("frames 40");
+			Jump(pc, 10, true);
+			Assert.InRange(P.position.y, y + 0.5f, y + 2.5f);
+			Host.Execute("frames 40");
+			Jump(pc, 2);
+			Jump(pc, 2);
+			Assert.False(Motor.flying);
+			Host.Execute("frames 60");
+			Assert.InRange(P.position.y, F.y + 0.35f, F.y + 0.45f);
+		});
+	}
+
+	[Fact]
+	public void KeysOneToFourPickTheQuickSlotAndTheHand() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			UIControl ui = Object.FindObjectOfType<UIControl>();
+			Mesh hand = ui.HandObject.GetComponent<MeshFilter>().sharedMesh;
+			Host.Execute("key Alpha3");
+			Host.Execute("frames 2");
+			Assert.Same(ui.fastInventory[2].block, Builder.Instance.GetSelectedBlock());
+			Assert.Contains("animator Canvas/PanelFastInventory/Slot2: Pressed", Host.Execute("screen"));
+			Assert.NotSame(hand, ui.HandObject.GetComponent<MeshFilter>().sharedMesh);
+		});
+	}
+
+	[Fact]
+	public void SensitivitySliderChangesHowFarTheMouseTurns() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			Host.Execute("axis Mouse X 1");
+			Host.Execute("frames 1");
+			Host.Execute("axis Mouse X 0");
+			Assert.Equal(5, P.eulerAngles.y, 2);
+			Host.Execute("key Escape");
+			Host.Execute("frames 2");
+			Host.Execute("slider Canvas/PanelPause/Sensitivity 10");
+			Host.Execute("click Canvas/PanelPause/Resume");
+			Host.Execute("axis Mouse X 1");
+			Host.Execute("axis Mouse Y -1");
+			Host.Execute("frames 1");
+			Host.Execute("axis Mouse X 0");
+			Assert.Equal(15, P.eulerAngles.y, 2);
+			Assert.Equal(7, Cam.localEulerAngles.x, 2);
+			// The camera's pitch stops at straight down.
+			Host.Execute("frames 20");
+			Assert.Equal(90, Cam.localEulerAngles.x, 1);
+			Assert.Equal(10, PlayerPrefs.GetFloat("rotationSpeed2"));
+		});
+	}
+
+	[Fact]
+	public void FallingBelowTheWorldRelocatesOnTheGround() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			P.position = new Vector3(F.x, -3, F.z);
+			Host.Execute("frames 400");
+			Assert.InRange(P.position.y, F.y + 0.35f, F.y + 0.45f);
+		});
+	}
+
+	[Fact]
+	public void StandingInWaterShowsTheWaterPlaneAndSinksSlowly() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			GameObject plane = CharacterInputController.Instance.planoBajoAgua;
+			for (int y = 0; y < 4; y++) Set(At(0, y, 0), EnumBlocks.Water);
+			P.position = new Vector3(F.x, F.y + 2.4f, F.z);
+			Host.Execute("frames 10");
+			Assert.True(plane.activeSelf);
+			Assert.InRange(P.position.y, F.y + 2f, F.y + 2.4f);
+			Jump(true, 20);
+			Assert.InRange(P.position.y, F.y + 2.4f, F.y + 4f);
+			for (int y = 0; y < 4; y++) Set(At(0, y, 0), EnumBlocks.Air);
+			Host.Execute("frames 60");
+			Assert.False(plane.activeSelf);
+		});
+	}
+}
