@@ -166,4 +166,106 @@ public class PlayingTests
 			Assert.False(plane.activeSelf);
 		});
 	}
+
+	[Fact]
+	public void PlacingFollowsBuildersRules() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			Set(At(0, 0, 2), EnumBlocks.Stone);
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Stone);
+			// Not inside the player.
+			Aim(90, "Fire2");
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 0)));
+			// A ladder goes on a wall's face, not on the floor.
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Ladder);
+			Aim(60, "Fire2");
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 1)));
+			Aim(35, "Fire2");
+			Assert.Equal(EnumBlocks.Ladder, Type(At(0, 0, 1)));
+			Assert.Equal(BlockDirection.Z_PLUS, Map.Instance.GetBlock(At(0, 0, 1)).GetDirection());
+		});
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void DiggingRemovesTheBlockAndItsItemsAndWaterFlowsIn(bool pc) {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, pc);
+			Set(At(0, 1, 2), EnumBlocks.Stone);
+			Set(At(0, 2, 2), EnumBlocks.Plant1, BlockDirection.Y_MINUS);
+			Set(At(0, 1, 3), EnumBlocks.Water);
+			Aim(0);
+			Host.Execute(pc ? "button Fire1 1" : "touch 2 640 400");
+			Host.Execute("frames 20");
+			Host.Execute("release 2");
+			Host.Execute("frames 2");
+			Assert.Equal(EnumBlocks.Water, Type(At(0, 1, 2)));
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 2, 2)));
+		});
+	}
+
+	[Fact]
+	public void FuseOnTNTExplodesItAndTheTNTItReaches() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			Set(At(0, 1, 2), EnumBlocks.TNT);
+			Set(At(0, 1, 5), EnumBlocks.TNT);
+			Set(At(0, 1, 8), EnumBlocks.Stone);
+			Set(At(0, 0, 2), EnumBlocks.Notpass);
+			Builder.Instance.SetSelectedBlock(EnumBlocks.Fuse);
+			Aim(0, "Fire2");
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 2)));
+			Assert.Equal(EnumBlocks.Air, Type(At(0, -1, 3)));
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 8)));
+			Assert.Equal(EnumBlocks.Notpass, Type(At(0, 0, 2)));
+		});
+	}
+
+	[Fact]
+	public void ALadderIsClimbedOntoTheWall() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			for (int y = 0; y < 3; y++) {
+				Set(At(0, y, 1), EnumBlocks.Stone);
+				Set(At(0, y, 0), EnumBlocks.Ladder, BlockDirection.Z_PLUS);
+			}
+			Host.Execute("axis Vertical 1");
+			Host.Execute("frames 150");
+			Assert.InRange(P.position.y, F.y + 3.35f, F.y + 3.45f);
+			Assert.InRange(P.position.z, F.z + 0.6f, F.z + 3f);
+		});
+	}
+
+	[Fact]
+	public void TouchPadsAnswerOnlyInTheirZones() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, false);
+			// A drag on the look pad turns the view: 100 pixels give 10 times the speed.
+			Host.Execute("touch 2 640 400");
+			Host.Execute("frames 1");
+			Host.Execute("touch 2 740 400");
+			Host.Execute("frames 1");
+			Host.Execute("release 2");
+			Assert.Equal(50, P.eulerAngles.y, 2);
+			// While the joystick is held its zone grows, and the look pad leaves it to the joystick.
+			Host.Execute("touch 0 150 150");
+			Host.Execute("frames 2");
+			Host.Execute("touch 2 320 100");
+			Host.Execute("frames 1");
+			Host.Execute("touch 2 420 100");
+			Host.Execute("frames 1");
+			Assert.Equal(50, P.eulerAngles.y, 2);
+			Assert.False(Object.FindObjectsOfType<TouchScroll>().Single(t => t.name == "RotateTouchPad").getPressed());
+		});
+	}
+
+	[Fact]
+	public void WaterAroundIsSidesAndAboveNotBelow() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			Set(At(0, -1, 2), EnumBlocks.Water);
+			Assert.False(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, 0, 2))));
+			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, -2, 2))));
+			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(1, -1, 2))));
+		});
+	}
 }
