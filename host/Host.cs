@@ -54,7 +54,8 @@ public static class Host
 			Input.HoldButton(w[1], w.Length > 2 ? int.Parse(w[2]) : 1);
 			return "";
 		case "axis":
-			Input.SetAxis(w[1], Number(w[2]));
+			// The axis name may have a space: "axis Mouse X 1".
+			Input.SetAxis(PathBeforeLast(rest), Number(w[w.Length - 1]));
 			return "";
 		case "mouse":
 			Input.mousePosition = new Vector3(Number(w[1]), Number(w[2]), 0);

@@ -13,30 +13,31 @@ public class PlayingTests
 	static Transform P { get { return CharacterInputController.Instance.transform; } }
 	static CharacterMotor Motor { get { return CharacterInputController.Instance.motor; } }
 	static Transform Cam { get { return CharacterInputController.Instance.cameraPivot; } }
-	/// <summary>The player's feet cell on the floor: stone below it, air for five cells up.</summary>
+	/// <summary>The player's feet cell on the floor: stone below it, air five cells up, 3 × 9 cells wide.</summary>
 	static Vector3i F;
 
 	static Vector3i At(int x, int y, int z) { return F + new Vector3i(x, y, z); }
 
 	static void Play(string dir, bool pc) {
-		Host.Start(dir, pc, 0);
-		Host.Execute("frames 3");
-		Host.Execute("click Canvas/WorldSlotContainer/Slot0");
-		for (int i = 0; i < 5000 && GameSetup.gameState != GameState.Playing; i++) Engine.Frame();
-		Assert.Equal(GameState.Playing, GameSetup.gameState);
-		Host.Execute("frames 20");
+		// A saved slot of 2 × 2 chunks, generated anew from its seed: quicker than a new world.
+		Directory.CreateDirectory(dir + GameSetup.WorldsPath + "Slot0");
+		File.WriteAllText(dir + GameSetup.WorldsPath + "Slot0/config.json", "{\"seed\":{\"x\":\"5\",\"y\":\"7\"},\"sizex\":\"2\",\"sizez\":\"2\",\"mapversion\":\"0\",\"position\":{\"x\":\"16\",\"y\":\"130\",\"z\":\"16\"},\"rotation\":{\"w\":\"1\"}}");
+		Sandbox.Play(dir, pc);
+		Host.Execute("frames 100");
 		F = new Vector3i(P.position);
 		for (int x = -1; x <= 1; x++) for (int z = -2; z <= 6; z++) for (int y = -1; y <= 4; y++)
 			Set(At(x, y, z), y < 0 ? EnumBlocks.Stone : EnumBlocks.Air);
-		P.position = new Vector3(F.x, F.y + 0.4f, F.z);
+		P.position = new Vector3(F.x, F.y + 0.5f, F.z);
 		P.rotation = Quaternion.identity;
-		Host.Execute("frames 5");
+		Host.Execute("frames 10");
 	}
 
 	static void Set(Vector3i pos, EnumBlocks type, BlockDirection dir = BlockDirection.Z_PLUS) {
 		if (Type(pos) != type || dir != BlockDirection.Z_PLUS)
 			Map.Instance.SetBlockAndRecompute(type == EnumBlocks.Air ? new BlockData() : new BlockData(Map.Instance.GetBlockSet().GetBlock(type), pos, dir), pos);
 	}
+
+	static void Select(EnumBlocks type) { Builder.Instance.SetSelectedBlock(type); }
 
 	static EnumBlocks Type(Vector3i pos) {
 		BlockData bd = Map.Instance.GetBlock(pos);
@@ -45,6 +46,8 @@ public class PlayingTests
 
 	/// <summary>Points the crosshair down by pitch degrees and acts with Fire1 (dig) or Fire2 (build).</summary>
 	static void Aim(float pitch, string fire = null) {
+		// The blocks set just now are in the colliders after a frame.
+		Host.Execute("frames 1");
 		Cam.localEulerAngles = new Vector3(pitch, 0, 0);
 		if (fire != null) Host.Execute("button " + fire + " 1");
 		Host.Execute("frames 3");
@@ -171,13 +174,18 @@ public class PlayingTests
 	public void PlacingFollowsBuildersRules() {
 		Sandbox.OnMainThread(dir => {
 			Play(dir, true);
-			Set(At(0, 0, 2), EnumBlocks.Stone);
-			Builder.Instance.SetSelectedBlock(EnumBlocks.Stone);
 			// Not inside the player.
+			Select(EnumBlocks.Stone);
 			Aim(90, "Fire2");
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 0)));
+			// Water takes a block in its place.
+			Set(At(0, 0, 1), EnumBlocks.Water);
+			Aim(60, "Fire2");
+			Assert.Equal(EnumBlocks.Stone, Type(At(0, 0, 1)));
 			// A ladder goes on a wall's face, not on the floor.
-			Builder.Instance.SetSelectedBlock(EnumBlocks.Ladder);
+			Set(At(0, 0, 1), EnumBlocks.Air);
+			Set(At(0, 0, 2), EnumBlocks.Stone);
+			Select(EnumBlocks.Ladder);
 			Aim(60, "Fire2");
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 1)));
 			Aim(35, "Fire2");
@@ -186,8 +194,33 @@ public class PlayingTests
 		});
 	}
 
+	[Fact]
+	public void AnchorageAndItemConditionsPickTheFaces() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			Set(At(0, 0, 2), EnumBlocks.Stone);
+			Set(At(0, 3, 1), EnumBlocks.Stone);
+			Block ladder = Map.Instance.GetBlockSet().GetBlock(EnumBlocks.Ladder), stone = Map.Instance.GetBlockSet().GetBlock(EnumBlocks.Stone);
+			Vector3 centre = new Vector3(640, 400, 0);
+			// Items point at the block that holds them; blocks at the side they are put on.
+			Aim(35);
+			Assert.Equal(BlockDirection.Z_PLUS, Builder.Instance.GetAnchorage(centre, ladder));
+			Assert.Equal(BlockDirection.Z_MINUS, Builder.Instance.GetAnchorage(centre, stone));
+			Aim(60);
+			Assert.Equal(BlockDirection.Y_MINUS, Builder.Instance.GetAnchorage(centre, ladder));
+			Assert.Equal(BlockDirection.Y_PLUS, Builder.Instance.GetAnchorage(centre, stone));
+			// Stairs do not hang under blocks.
+			Select(EnumBlocks.StonePrism);
+			Aim(-60, "Fire2");
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 2, 1)));
+			Select(EnumBlocks.Stone);
+			Aim(-60, "Fire2");
+			Assert.Equal(EnumBlocks.Stone, Type(At(0, 2, 1)));
+		});
+	}
+
 	[Theory, InlineData(true), InlineData(false)]
-	public void DiggingRemovesTheBlockAndItsItemsAndWaterFlowsIn(bool pc) {
+	public void DiggingRemovesTheBlockAndItsItemsAndWaterBesideFlowsIn(bool pc) {
 		Sandbox.OnMainThread(dir => {
 			Play(dir, pc);
 			Set(At(0, 1, 2), EnumBlocks.Stone);
@@ -200,6 +233,10 @@ public class PlayingTests
 			Host.Execute("frames 2");
 			Assert.Equal(EnumBlocks.Water, Type(At(0, 1, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 2, 2)));
+			// Water flows in from the sides and from above, not from below.
+			Assert.False(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, 2, 2))));
+			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, 1, 1))));
+			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, 0, 2))));
 		});
 	}
 
@@ -211,12 +248,16 @@ public class PlayingTests
 			Set(At(0, 1, 5), EnumBlocks.TNT);
 			Set(At(0, 1, 8), EnumBlocks.Stone);
 			Set(At(0, 0, 2), EnumBlocks.Notpass);
-			Builder.Instance.SetSelectedBlock(EnumBlocks.Fuse);
+			Select(EnumBlocks.Fuse);
 			Aim(0, "Fire2");
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 2)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, -1, 3)));
 			Assert.Equal(EnumBlocks.Air, Type(At(0, 1, 8)));
 			Assert.Equal(EnumBlocks.Notpass, Type(At(0, 0, 2)));
+			// The chunk is saved without the floor that was there.
+			Vector3i c = Chunk.ToChunkPosition(At(0, -1, 3)), l = Chunk.ToLocalPosition(At(0, -1, 3));
+			string[] lines = File.ReadAllLines(dir + GameSetup.WorldsPath + "Slot0/" + Chunk.FileName(c));
+			Assert.Equal("-1,0", lines[l.x * 256 + l.y * 16 + l.z]);
 		});
 	}
 
@@ -225,13 +266,16 @@ public class PlayingTests
 		Sandbox.OnMainThread(dir => {
 			Play(dir, true);
 			for (int y = 0; y < 3; y++) {
-				Set(At(0, y, 1), EnumBlocks.Stone);
 				Set(At(0, y, 0), EnumBlocks.Ladder, BlockDirection.Z_PLUS);
+				for (int z = 1; z < 4; z++) Set(At(0, y, z), EnumBlocks.Stone);
 			}
+			// Up the ladder and over its top onto the wall.
 			Host.Execute("axis Vertical 1");
-			Host.Execute("frames 150");
+			Host.Execute("frames 70");
+			Host.Execute("axis Vertical 0");
+			Host.Execute("frames 40");
 			Assert.InRange(P.position.y, F.y + 3.35f, F.y + 3.45f);
-			Assert.InRange(P.position.z, F.z + 0.6f, F.z + 3f);
+			Assert.InRange(P.position.z, F.z + 1f, F.z + 3.5f);
 		});
 	}
 
@@ -245,7 +289,16 @@ public class PlayingTests
 			Host.Execute("touch 2 740 400");
 			Host.Execute("frames 1");
 			Host.Execute("release 2");
+			Host.Execute("frames 1");
 			Assert.Equal(50, P.eulerAngles.y, 2);
+			// A short tap builds where it points.
+			P.rotation = Quaternion.identity;
+			Aim(60);
+			Host.Execute("touch 2 640 400");
+			Host.Execute("frames 1");
+			Host.Execute("release 2");
+			Host.Execute("frames 2");
+			Assert.NotEqual(EnumBlocks.Air, Type(At(0, 0, 1)));
 			// While the joystick is held its zone grows, and the look pad leaves it to the joystick.
 			Host.Execute("touch 0 150 150");
 			Host.Execute("frames 2");
@@ -253,19 +306,8 @@ public class PlayingTests
 			Host.Execute("frames 1");
 			Host.Execute("touch 2 420 100");
 			Host.Execute("frames 1");
-			Assert.Equal(50, P.eulerAngles.y, 2);
+			Assert.Equal(0, P.eulerAngles.y, 2);
 			Assert.False(Object.FindObjectsOfType<TouchScroll>().Single(t => t.name == "RotateTouchPad").getPressed());
-		});
-	}
-
-	[Fact]
-	public void WaterAroundIsSidesAndAboveNotBelow() {
-		Sandbox.OnMainThread(dir => {
-			Play(dir, true);
-			Set(At(0, -1, 2), EnumBlocks.Water);
-			Assert.False(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, 0, 2))));
-			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(0, -2, 2))));
-			Assert.True(Builder.Instance.IsWaterAround(Map.Instance.GetBlockInMap(At(1, -1, 2))));
 		});
 	}
 }
