@@ -11,6 +11,15 @@ public class Node : IHeapItem<Node> {
 	public int gridX;
 	public int gridY;
 
+	// Coste desde el inicio, estimado hasta la meta, y de dónde se llegó en la última búsqueda.
+	public int gCost;
+	public int hCost;
+	public Node parent;
+
+	public int fCost {
+		get { return gCost + hCost; }
+	}
+
 	public int HeapIndex { get; set; }
 
 	public Node(bool walkable, Vector3 worldPosition, Vector3 realPosition, int gridX, int gridY) {
@@ -21,7 +30,14 @@ public class Node : IHeapItem<Node> {
 		this.gridY = gridY;
 	}
 
+	/// <summary>
+	/// Lower total cost first; on a tie, the node nearer the target.
+	/// </summary>
 	public int CompareTo(Node other) {
-		throw new System.NotImplementedException();
+		int compare = fCost.CompareTo(other.fCost);
+		if (compare == 0) {
+			compare = hCost.CompareTo(other.hCost);
+		}
+		return compare;
 	}
 }

@@ -48,8 +48,6 @@ public class PathRequestManager : MonoBehaviour
     }
 
     public static void RequestPath(Vector3 pathStart, Vector3 pathEnd, Node[,] smallworld, Vector2i gridSize, Action<Vector3[], bool> callback) {
-        // Grid size and world are kept on the manager and not read from the dequeued request, so a
-        // queued request is solved with the data of the latest call.
         instance.maxX = gridSize.x;
         instance.maxY = gridSize.y;
         instance.sWorld = smallworld;
@@ -66,7 +64,7 @@ public class PathRequestManager : MonoBehaviour
         {
             currentPathRequest = pathRequestQueue.Dequeue();
             isProcessingPath = true;
-            pathfinding.StartFindPath(currentPathRequest.pathStart, currentPathRequest.pathEnd, maxX, maxY, sWorld);
+            pathfinding.StartFindPath(currentPathRequest.pathStart, currentPathRequest.pathEnd, currentPathRequest.gridSize.x, currentPathRequest.gridSize.y, currentPathRequest.smallworld);
         }
     }
 
