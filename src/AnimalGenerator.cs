@@ -9,4 +9,37 @@ public class AnimalGenerator : MonoBehaviour {
 	/// 0.5 above its centre.
 	/// </summary>
 	public static float ajusteVaca = 0.5f;
+
+	// Vacas de cada mundo cargado, e intentos de hallar pasto para ellas.
+	const int cantidadVacas = 3;
+	const int intentos = 500;
+	// Una vaca busca caminos en una grilla de 20 x 20 bloques a su alrededor: que quede dentro del mundo.
+	const int margen = 10;
+
+	bool vacasPuestas = false;
+
+	void Update() {
+		if (!vacasPuestas && WorldGenerator.worldComplete && GameSetup.gameState == GameState.Playing) {
+			vacasPuestas = true;
+			PonerVacas();
+		}
+	}
+
+	/// <summary>
+	/// Puts the cows on grass blocks chosen at random, standing on the top of the block.
+	/// </summary>
+	void PonerVacas() {
+		GameObject vaca = (GameObject)Resources.Load("Vaca");
+		int puestas = 0;
+		for (int i = 0; i < intentos && puestas < cantidadVacas; i++) {
+			int x = Random.Range((int)Map.limites.x + margen, (int)Map.limites.width - margen + 1);
+			int z = Random.Range((int)Map.limites.height + margen, (int)Map.limites.y - margen + 1);
+			int y = Map.Instance.GetMaxY(x, z);
+			if (y == 0 || Map.Instance.GetBlock(x, y, z).block.GetName() != "Grass") {
+				continue;
+			}
+			Instantiate(vaca, new Vector3(x, y + ajusteVaca, z), Quaternion.Euler(0, Random.Range(0f, 360f), 0));
+			puestas++;
+		}
+	}
 }

@@ -233,5 +233,7 @@ namespace UnityEngine
 		public static int seed { set { rng = new System.Random(value); } }
 		/// <summary>A whole number from min up to max, max excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+		/// <summary>A number from min to max.</summary>
+		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	}
 }
