@@ -1,7 +1,7 @@
 /*
  * The cow ("Vaca") that AnimalGenerator places. VacaController builds its path grid with one cell
  * per controller diameter, so the controller is one block wide; its position is at the feet, and
- * the centre's height tells EsPasto which block it stands on. The body is a blank skinned mesh.
+ * the centre's height tells EsPasto which block it stands on; it steps up one block. The body is a blank skinned mesh.
  */
 using UnityEngine;
 
@@ -14,6 +14,8 @@ public static partial class Scenes
 			controller.radius = 0.5f;
 			controller.height = 1.2f;
 			controller.center = new Vector3(0, 0.6f, 0);
+			// Sube un bloque, como el terreno.
+			controller.stepOffset = 1f;
 			GameObject body = Obj("Body", cow, typeof(SkinnedMeshRenderer));
 			body.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { name = "Vaca" };
 			return cow;

@@ -87,7 +87,7 @@ public class Pathfinding : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The walkable nodes around node; a diagonal step only when both cells beside it are walkable,
+	/// The nodes reachable from node; a diagonal step only when both cells beside it are reachable,
 	/// so the walker does not cut a corner.
 	/// </summary>
 	List<Node> GetNeighbours(Node node, int maxX, int maxY, Node[,] world) {
@@ -99,16 +99,23 @@ public class Pathfinding : MonoBehaviour {
 				if ((x == 0 && y == 0) || checkX < 0 || checkX >= maxX || checkY < 0 || checkY >= maxY) {
 					continue;
 				}
-				if (!world[checkX, checkY].walkable) {
+				if (!Reachable(node, world[checkX, checkY])) {
 					continue;
 				}
-				if (x != 0 && y != 0 && (!world[checkX, node.gridY].walkable || !world[node.gridX, checkY].walkable)) {
+				if (x != 0 && y != 0 && (!Reachable(node, world[checkX, node.gridY]) || !Reachable(node, world[node.gridX, checkY]))) {
 					continue;
 				}
 				neighbours.Add(world[checkX, checkY]);
 			}
 		}
 		return neighbours;
+	}
+
+	/// <summary>
+	/// A walkable cell at most one block higher: a walker steps up one block and drops any height.
+	/// </summary>
+	bool Reachable(Node from, Node to) {
+		return to.walkable && to.realPosition.y - from.realPosition.y <= 1f;
 	}
 
 	Vector3[] RetracePath(Node startNode, Node endNode) {

@@ -105,4 +105,63 @@ public class CowTests
 			Assert.Equal(new[] { 0, 1, 2 }, order);
 		});
 	}
+
+	/// <summary>The cell a cow stands in and the top block of that column.</summary>
+	static BlockData Ground(VacaController cow, out Vector3i cell) {
+		Vector3 p = cow.transform.position;
+		cell = new Vector3i(Mathf.RoundToInt(p.x), 0, Mathf.RoundToInt(p.z));
+		cell.y = Map.Instance.GetMaxY(cell.x, cell.z);
+		return Map.Instance.GetBlock(cell);
+	}
+
+	static bool InWorld(Vector3i cell) {
+		return cell.x >= Map.limites.x && cell.x <= Map.limites.width && cell.z >= Map.limites.height && cell.z <= Map.limites.y;
+	}
+
+	[Fact]
+	public void LoadedWorldHasCowsStandingOnGrass() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			Engine.Frame();
+			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
+			Assert.Equal(3, cows.Length);
+			foreach (VacaController cow in cows) {
+				Vector3i cell;
+				Assert.Equal("Grass", Ground(cow, out cell).block.GetName());
+				Assert.True(InWorld(cell));
+				Assert.Equal(new Vector3(cell.x, cell.y + AnimalGenerator.ajusteVaca, cell.z), cow.transform.position);
+			}
+		});
+	}
+
+	[Fact]
+	public void CowsWalkTheirPathsOverLandAndGrazeOnGrass() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			Engine.Frame();
+			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
+			Vector3[] start = System.Array.ConvertAll(cows, c => c.transform.position);
+			// Game time runs five times as fast: ten seconds of walking, before a cow grazes, take 100 frames.
+			Time.timeScale = 5;
+			bool grazed = false, arrived = false;
+			for (int f = 0; f < 1000 && !(grazed && arrived); f++) {
+				Engine.Frame();
+				for (int i = 0; i < cows.Length; i++) {
+					Vector3i cell;
+					BlockData ground = Ground(cows[i], out cell);
+					Assert.True(InWorld(cell));
+					Assert.False(ground.IsFluid() || ground.block.GetName() == "Leaves");
+					List<string> played = cows[i].GetComponent<Animator>().triggers;
+					if (played[played.Count - 1] == "Pasta") {
+						Assert.Equal("Grass", ground.block.GetName());
+						grazed = true;
+					}
+					// A path ends more than ten cells from where it began.
+					if (played[played.Count - 1] == "Quieta" && (cows[i].transform.position - start[i]).magnitude > 9) arrived = true;
+				}
+			}
+			Assert.True(grazed);
+			Assert.True(arrived);
+		});
+	}
 }

@@ -196,16 +196,24 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
+		public float stepOffset = 0.3f;
 		public bool isGrounded { get; private set; }
 
 		public void Move(Vector3 motion) {
 			isGrounded = false;
+			Collider[] others = Object.FindObjectsOfType<Collider>();
 			for (int axis = 0; axis < 3; axis++) {
 				if (motion[axis] == 0) continue;
 				Vector3 step = Vector3.zero;
 				step[axis] = motion[axis];
 				transform.position += step;
-				if (Blocked()) {
+				if (Blocked(others)) {
+					// An obstacle no higher than stepOffset is stepped onto.
+					if (axis != 1) {
+						transform.position += Vector3.up * stepOffset;
+						if (!Blocked(others)) continue;
+						transform.position -= Vector3.up * stepOffset;
+					}
 					transform.position -= step;
 					// Closes the gap by halves so the controller comes to rest against the obstacle.
 					float part = motion[axis];
@@ -214,18 +222,18 @@ namespace UnityEngine
 						Vector3 s = Vector3.zero;
 						s[axis] = part;
 						transform.position += s;
-						if (Blocked()) transform.position -= s;
+						if (Blocked(others)) transform.position -= s;
 					}
 					if (axis == 1 && motion.y < 0) isGrounded = true;
 				}
 			}
 		}
 
-		bool Blocked() {
+		bool Blocked(Collider[] others) {
 			Vector3 c = transform.position + center;
 			Vector3 half = new Vector3(radius, height * 0.5f, radius);
 			Vector3 min = c - half, max = c + half;
-			foreach (Collider other in Object.FindObjectsOfType<Collider>())
+			foreach (Collider other in others)
 				if (other != this && other.enabled && !other.isTrigger && !(other is CharacterController) && other.Overlaps(min, max)) return true;
 			return false;
 		}
