@@ -3,6 +3,7 @@
  * VacaController builds them, and the cows of a loaded world.
  */
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -106,6 +107,18 @@ public class CowTests
 		});
 	}
 
+	/// <summary>
+	/// Plays slot 0 holding a saved world of 3 × 3 chunks whose seed gives grass running down to the
+	/// sea, as the menu loads it.
+	/// </summary>
+	static void PlayCoast(string dir) {
+		string slot = dir + GameSetup.WorldsPath + "Slot0/";
+		Directory.CreateDirectory(slot);
+		File.WriteAllText(slot + "config.json", "{\"seed\":{\"x\":\"-39016\",\"y\":\"-12568\"},\"sizex\":\"3\",\"sizez\":\"3\",\"mapversion\":\"0\"}");
+		Sandbox.Play(dir);
+		Engine.Frame();
+	}
+
 	/// <summary>The cell a cow stands in and the top block of that column.</summary>
 	static BlockData Ground(VacaController cow, out Vector3i cell) {
 		Vector3 p = cow.transform.position;
@@ -121,8 +134,7 @@ public class CowTests
 	[Fact]
 	public void LoadedWorldHasCowsStandingOnGrass() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
-			Engine.Frame();
+			PlayCoast(dir);
 			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
 			Assert.Equal(3, cows.Length);
 			foreach (VacaController cow in cows) {
@@ -137,8 +149,7 @@ public class CowTests
 	[Fact]
 	public void CowsWalkTheirPathsOverLandAndGrazeOnGrass() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
-			Engine.Frame();
+			PlayCoast(dir);
 			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
 			Vector3[] start = System.Array.ConvertAll(cows, c => c.transform.position);
 			// Game time runs five times as fast: ten seconds of walking, before a cow grazes, take 100 frames.
@@ -156,7 +167,7 @@ public class CowTests
 						Assert.Equal("Grass", ground.block.GetName());
 						grazed = true;
 					}
-					// A path ends more than ten cells from where it began.
+					// A path ends more than ten cells from its start; the first starts where the cow was put.
 					if (played[played.Count - 1] == "Quieta" && (cows[i].transform.position - start[i]).magnitude > 9) arrived = true;
 				}
 			}
