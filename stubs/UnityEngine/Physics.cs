@@ -196,7 +196,8 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
-		public float stepOffset = 0.3f;
+		// Unity's default is 0.3; here 0, so only a controller given a step climbs one.
+		public float stepOffset = 0f;
 		public bool isGrounded { get; private set; }
 
 		public void Move(Vector3 motion) {
@@ -209,7 +210,7 @@ namespace UnityEngine
 				transform.position += step;
 				if (Blocked(others)) {
 					// An obstacle no higher than stepOffset is stepped onto.
-					if (axis != 1) {
+					if (axis != 1 && stepOffset > 0) {
 						transform.position += Vector3.up * stepOffset;
 						if (!Blocked(others)) continue;
 						transform.position -= Vector3.up * stepOffset;
