@@ -107,18 +107,6 @@ public class CowTests
 		});
 	}
 
-	/// <summary>
-	/// Plays slot 0 holding a saved world of 3 × 3 chunks whose seed gives grass running down to the
-	/// sea, as the menu loads it.
-	/// </summary>
-	static void PlayCoast(string dir) {
-		string slot = dir + GameSetup.WorldsPath + "Slot0/";
-		Directory.CreateDirectory(slot);
-		File.WriteAllText(slot + "config.json", "{\"seed\":{\"x\":\"-39016\",\"y\":\"-12568\"},\"sizex\":\"3\",\"sizez\":\"3\",\"mapversion\":\"0\"}");
-		Sandbox.Play(dir);
-		Engine.Frame();
-	}
-
 	/// <summary>The cell a cow stands in and the top block of that column.</summary>
 	static BlockData Ground(VacaController cow, out Vector3i cell) {
 		Vector3 p = cow.transform.position;
@@ -134,7 +122,8 @@ public class CowTests
 	[Fact]
 	public void LoadedWorldHasCowsStandingOnGrass() {
 		Sandbox.OnMainThread(dir => {
-			PlayCoast(dir);
+			Sandbox.PlaySaved(dir, 3);
+			Engine.Frame();
 			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
 			Assert.Equal(3, cows.Length);
 			foreach (VacaController cow in cows) {
@@ -149,7 +138,8 @@ public class CowTests
 	[Fact]
 	public void CowsWalkTheirPathsOverLandAndGrazeOnGrass() {
 		Sandbox.OnMainThread(dir => {
-			PlayCoast(dir);
+			Sandbox.PlaySaved(dir, 3);
+			Engine.Frame();
 			VacaController[] cows = Object.FindObjectsOfType<VacaController>();
 			Vector3[] start = System.Array.ConvertAll(cows, c => c.transform.position);
 			// Game time runs five times as fast: ten seconds of walking, before a cow grazes, take 100 frames.

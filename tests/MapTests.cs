@@ -15,8 +15,8 @@ public class MapTests
 
 	/// <summary>The top cell of a column of the world whose top is a solid cube with open sky around.</summary>
 	static Vector3i Ground() {
-		for (int x = 10; x < 150; x++)
-			for (int z = 10; z < 150; z += 7) {
+		for (int x = 6; x < 42; x++)
+			for (int z = 6; z < 42; z += 5) {
 				int y = Map.Instance.GetMaxY(x, z);
 				if (Map.Instance.GetBlock(x, y, z).IsSolid() && Map.Instance.GetMaxY(x + 4, z) <= y && Map.Instance.GetMaxY(x - 4, z) <= y) return new Vector3i(x, y, z);
 			}
@@ -34,7 +34,7 @@ public class MapTests
 	[Fact]
 	public void PlacedAndRemovedBlocksShowInTheMeshAndCollider() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
+			Sandbox.PlaySaved(dir, 3);
 			Vector3i ground = Ground();
 			Vector3i cell = ground + Vector3i.up;
 			Assert.Equal(ground.y + 0.5f, HitFromAbove(cell), 3);
@@ -56,7 +56,7 @@ public class MapTests
 	[Fact]
 	public void ARoofShadesALightBrightensAndThePlayerTakesTheLightOfItsCell() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
+			Sandbox.PlaySaved(dir, 3);
 			Vector3i ground = Ground();
 			Vector3i under = ground + Vector3i.up;
 			Assert.Equal(ChunkSunLightComputer.MAX_LIGHT, Light(under));
@@ -86,7 +86,7 @@ public class MapTests
 	[Fact]
 	public void LightLosesAStepACellAndStopsAtSolidBlocks() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
+			Sandbox.PlaySaved(dir, 3);
 			// A dark tunnel deep in the stone, lit at one end.
 			Vector3i start = new Vector3i(40, 20, 40);
 			for (int x = 0; x < 5; x++) Map.Instance.SetBlockAndRecompute(new BlockData(), start + new Vector3i(x, 0, 0));
@@ -102,7 +102,7 @@ public class MapTests
 	[Fact]
 	public void FacesBetweenTwoSolidBlocksAreNotDrawn() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
+			Sandbox.PlaySaved(dir, 3);
 			Vector3i cell = new Vector3i(20, 240, 20);
 			Put(EnumBlocks.Bricks, cell);
 			Mesh mesh = Map.Instance.GetChunk(Chunk.ToChunkPosition(cell)).GetChunkRenderer().GetComponent<MeshFilter>().sharedMesh;
@@ -125,7 +125,7 @@ public class MapTests
 	[Fact]
 	public void EditsAreSavedToTheChunkFile() {
 		Sandbox.OnMainThread(dir => {
-			Sandbox.Play(dir);
+			Sandbox.PlaySaved(dir, 3);
 			string folder = GameSetup.CurrentWorld.storeID;
 			Vector3i cell = new Vector3i(33, 244, 18);
 			Vector3i chunkPos = Chunk.ToChunkPosition(cell);

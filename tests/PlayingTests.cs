@@ -19,10 +19,7 @@ public class PlayingTests
 	static Vector3i At(int x, int y, int z) { return F + new Vector3i(x, y, z); }
 
 	static void Play(string dir, bool pc) {
-		// A saved slot of 2 × 2 chunks, generated anew from its seed: quicker than a new world.
-		Directory.CreateDirectory(dir + GameSetup.WorldsPath + "Slot0");
-		File.WriteAllText(dir + GameSetup.WorldsPath + "Slot0/config.json", "{\"seed\":{\"x\":\"5\",\"y\":\"7\"},\"sizex\":\"2\",\"sizez\":\"2\",\"mapversion\":\"0\",\"position\":{\"x\":\"16\",\"y\":\"130\",\"z\":\"16\"},\"rotation\":{\"w\":\"1\"}}");
-		Sandbox.Play(dir, pc);
+		Sandbox.PlaySaved(dir, 2, pc);
 		Host.Execute("frames 100");
 		F = new Vector3i(P.position);
 		for (int x = -1; x <= 1; x++) for (int z = -2; z <= 6; z++) for (int y = -1; y <= 4; y++)

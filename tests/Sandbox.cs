@@ -66,6 +66,18 @@ public static class Sandbox
 		PlaySlot0();
 	}
 
+	/// <summary>
+	/// Plays slot 0 holding a saved world of size × size chunks, generated anew from a fixed seed
+	/// whose land runs down to the sea, with the player above its centre: quicker than a new
+	/// world, and the same land every time.
+	/// </summary>
+	public static void PlaySaved(string dir, int size, bool pc = true) {
+		Directory.CreateDirectory(dir + GameSetup.WorldsPath + "Slot0");
+		File.WriteAllText(dir + GameSetup.WorldsPath + "Slot0/config.json", "{\"seed\":{\"x\":\"-39016\",\"y\":\"-12568\"},\"sizex\":\"" + size + "\",\"sizez\":\"" + size
+			+ "\",\"mapversion\":\"0\",\"position\":{\"x\":\"" + size * 8 + "\",\"y\":\"130\",\"z\":\"" + size * 8 + "\"},\"rotation\":{\"w\":\"1\"}}");
+		Play(dir, pc);
+	}
+
 	/// <summary>From the main menu, picks world slot 0 and runs frames until it is being played.</summary>
 	public static void PlaySlot0() {
 		Host.Execute("click Canvas/WorldSlotContainer/Slot0");
