@@ -521,7 +521,7 @@ public class MapEditor : MonoBehaviour {
 	public void NextImportFile (int jump) {
 		importFileIndex += jump;
 		if (importFileIndex >= importFiles.Length) {
-			importFileIndex = importFileIndex + jump - importFiles.Length - 1;
+			importFileIndex = importFiles.Length > 0 ? importFileIndex % importFiles.Length : 0;
 		}
 		if(importFiles.Length > 0){
 			string[] auxSplit = importFiles[importFileIndex].Split (new char[] { '/' });
@@ -661,6 +661,7 @@ public class MapEditor : MonoBehaviour {
 		}
 		string data = stringBuilder.ToString ();
 		try {
+			Directory.CreateDirectory (exportPath);
 			using (StreamWriter outputFile = new StreamWriter (exportPath+ exportFileName + ".dat")) {
 				outputFile.Write (data);
 			}
@@ -847,6 +848,9 @@ public class MapEditor : MonoBehaviour {
 	}
 
 	BlockDirection RotateBlockDirection (BlockDirection sourceDirection, BlockDirection blockDirection, BlockDirection destinationDirection) {
+		if (blockDirection == BlockDirection.Y_MINUS || blockDirection == BlockDirection.Y_PLUS) { //Arriba y abajo no giran
+			return blockDirection;
+		}
 		int destinationDirectionIndex = GetDirectionIndex (destinationDirection);
 		int sourceDirectionIndex = GetDirectionIndex (sourceDirection);
 		int sourceDestPlus = 0;
