@@ -200,11 +200,12 @@ public class MapEditorTests
 	}
 
 	[Fact]
-	public void ImportBuildsThePickedFileAndMinusClosesTheEditor() {
+	public void ImportBuildsThePickedFilesBlocksDoorsLampsAndTreesAndMinusClosesTheEditor() {
 		Sandbox.OnMainThread(dir => {
 			Directory.CreateDirectory(dir + "/WorldBuild/exported");
 			File.WriteAllLines(dir + "/WorldBuild/exported/casa.dat", House);
-			File.WriteAllLines(dir + "/WorldBuild/exported/uno.dat", new[] { "1,1,1", "28,0" });
+			// An open door opening clockwise, a lamp on, a tree in phase 3 of bucket 5.
+			File.WriteAllLines(dir + "/WorldBuild/exported/cosas.dat", new[] { "3,1,1", "48,0,1,1", "80,0,1", "86,0,305" });
 			MapEditor editor = Open(dir);
 			AimAt(T, 180);
 			Keys("Alpha4");
@@ -218,6 +219,20 @@ public class MapEditorTests
 			Click("Fire1");
 			// Facing -z: forward is -z, left is +x.
 			AssertPattern(T, Vector3i.right, Vector3i.back, BlockDirection.Z_MINUS);
+
+			Keys("V");
+			Vector3i u = T + new Vector3i(0, 0, -10);
+			Set(u, EnumBlocks.Stone);
+			AimAt(u, 0);
+			Click("Fire1");
+			Door door = Map.Instance.GetBlock(u + Vector3i.left).associatedObject.GetComponent<Door>();
+			Assert.True(door.open && door.IsClockwiseOpening() && door.gameObject.activeSelf);
+			Assert.Equal(EnumBlocks.PrefabExtension, TypeAt(u + Vector3i.left + Vector3i.up));
+			Lamp lamp = Map.Instance.GetBlock(u).associatedObject.GetComponent<Lamp>();
+			Assert.True(lamp.on && lamp.transform.GetChild(0).gameObject.activeSelf);
+			GrowingTree tree = Map.Instance.GetBlock(u + Vector3i.right).associatedObject.GetComponent<GrowingTree>();
+			Assert.Equal(300, tree.time);
+			Assert.Equal(5, tree.posInArray);
 
 			Keys("Minus");
 			Assert.Null(Object.FindObjectOfType<MapEditor>());
