@@ -622,7 +622,7 @@ public class MapEditor : MonoBehaviour {
 								dataString = dataString + "," + reCom2.y;
 								dataString = dataString + "," + reCom2.z;
 							} else {
-								dataString = (-1) + "," + BlockDirection.Z_PLUS;
+								dataString = (-1) + "," + (int)BlockDirection.Z_PLUS;
 							}
 						}
 					} else if (blockType == EnumBlocks.Lamp) {
