@@ -42,8 +42,6 @@ public class MapEditorTests
 	/// <summary>Plays a new world, opens the editor with L and aims at T facing +z.</summary>
 	static MapEditor Open(string dir) {
 		Sandbox.Play(dir);
-		// What an editor left open by an earlier run of the engine would keep.
-		MapEditor.disableBlocksBar = MapEditor.pausePlayer = false;
 		Set(T, EnumBlocks.Stone);
 		AimAt(T, 0);
 		Host.Execute("key L");

@@ -37,6 +37,8 @@ public static class Sandbox
 			try {
 				// A new start of the program: the thread manager has not run yet.
 				typeof(ThreadUnity.ThreadsManager).GetField("alreadyInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+				// Nor has the map editor been opened.
+				MapEditor.enabled = MapEditor.pausePlayer = MapEditor.disableBlocksBar = false;
 				Debug.Errors.Clear();
 				body(dir);
 				// A script's exception is logged, as Unity does; none is expected.
