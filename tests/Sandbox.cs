@@ -39,6 +39,9 @@ public static class Sandbox
 				typeof(ThreadUnity.ThreadsManager).GetField("alreadyInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 				// Nor has the map editor been opened.
 				MapEditor.enabled = MapEditor.pausePlayer = MapEditor.disableBlocksBar = false;
+				// Every new world of the tests is the same one, so a run never meets a world of
+				// sea alone, and a failure can be run again.
+				UnityEngine.Random.seed = 1;
 				Debug.Errors.Clear();
 				body(dir);
 				// A script's exception is logged, as Unity does; none is expected.
