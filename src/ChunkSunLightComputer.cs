@@ -7,8 +7,6 @@ using System.Collections.Generic;
 public static class ChunkSunLightComputer {
 	public const byte MAX_LIGHT = 15;
 
-	private static readonly Vector3i[] neighbours = { Vector3i.up, Vector3i.down, Vector3i.left, Vector3i.right, Vector3i.forward, Vector3i.back };
-
 	/// <summary>
 	/// Casts the vertical sun rays through the column of chunks at chunk coordinates (cx, cz).
 	/// </summary>
@@ -69,7 +67,7 @@ public static class ChunkSunLightComputer {
 			Chunk own = Map.Instance.GetChunk(Chunk.ToChunkPosition(pos));
 			Vector3i ownLocal = Chunk.ToLocalPosition(pos);
 			int light = own == null ? MAX_LIGHT : own.light[ownLocal.z, ownLocal.y, ownLocal.x];
-			foreach (Vector3i dir in neighbours) {
+			foreach (Vector3i dir in StaircaseBuilder.directions) {
 				Vector3i next = pos + dir;
 				Vector3i l = ownLocal + dir;
 				// La celda vecina suele estar en el mismo chunk.

@@ -3,6 +3,8 @@
  * fields: the map version of the world being loaded, the noise offset (the world's seed), whether
  * the world's save or load has finished and the progress of generation for the loading bar.
  */
+using System.Collections.Generic;
+
 public class TerrainGenerator {
 	/// <summary>
 	/// Map format version read from the world's config.json; a negative value needs a
@@ -31,7 +33,7 @@ public class TerrainGenerator {
 	/// Fills the column of chunks at (cx, cz) with terrain, leaving alone the chunks in skip (those
 	/// read from their files).
 	/// </summary>
-	public static void GenerateColumn(int cx, int cz, System.Collections.Generic.List<int> skip) {
+	public static void GenerateColumn(int cx, int cz, List<int> skip) {
 		Map map = Map.Instance;
 		for (int x = 0; x < Chunk.SIZE; x++) {
 			for (int z = 0; z < Chunk.SIZE; z++) {
@@ -71,7 +73,7 @@ public class TerrainGenerator {
 		}
 	}
 
-	private static void SetCell(Map map, int cx, int cz, int x, int y, int z, BlockData block, System.Collections.Generic.List<int> skip) {
+	private static void SetCell(Map map, int cx, int cz, int x, int y, int z, BlockData block, List<int> skip) {
 		if (block.IsEmpty() || skip.Contains(y / Chunk.SIZE)) {
 			return;
 		}

@@ -53,7 +53,7 @@ public class WorldGenerator : MonoBehaviour {
 		Map.limites = new Rect(0, SizeZ * Chunk.SIZE - 1, SizeX * Chunk.SIZE - 1, 0);
 		// Una columna generada, una iluminada y el final, que coloca al jugador.
 		TerrainGenerator.worldCompleteTotal = SizeX * SizeZ * 2 + 1;
-		ThreadsManager.StartThread(BuildWorld, System.Threading.ThreadPriority.Normal, true);
+		ThreadsManager.StartThread(BuildWorld, ThreadPriority.Normal, true);
 	}
 
 	/// <summary>
