@@ -26,7 +26,9 @@ public class AnimalGenerator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Puts the cows on grass blocks chosen at random, standing on the top of the block.
+	/// Puts the cows on grass blocks chosen at random, standing on the top of the block, where the
+	/// far corner of the cow's grid (margen back on x and z) is land it can walk to, so the cow
+	/// always finds a target more than half its grid away.
 	/// </summary>
 	void PonerVacas() {
 		GameObject vaca = (GameObject)Resources.Load("Vaca");
@@ -36,6 +38,11 @@ public class AnimalGenerator : MonoBehaviour {
 			int z = Random.Range((int)Map.limites.height + margen, (int)Map.limites.y - margen + 1);
 			int y = Map.Instance.GetMaxY(x, z);
 			if (y == 0 || Map.Instance.GetBlock(x, y, z).block.GetName() != "Grass") {
+				continue;
+			}
+			int yLejos = Map.Instance.GetMaxY(x - margen, z - margen);
+			BlockData lejos = Map.Instance.GetBlock(x - margen, yLejos, z - margen);
+			if (yLejos == 0 || lejos.IsFluid() || lejos.block.GetName() == "Leaves") {
 				continue;
 			}
 			Instantiate(vaca, new Vector3(x, y + ajusteVaca, z), Quaternion.Euler(0, Random.Range(0f, 360f), 0));

@@ -165,4 +165,30 @@ public class CowTests
 			Assert.True(arrived);
 		});
 	}
+
+	[Fact]
+	public void GrassWithNowhereToWalkGetsNoCowAndTheGameGoesOn() {
+		Sandbox.OnMainThread(dir => {
+			// A world of 2 × 2 chunks all of sea at y = 1 but for an island of grass 8 × 8: no cell
+			// of a cow's grid more than 10 from it is land.
+			string folder = dir + GameSetup.WorldsPath + "Slot0/";
+			Directory.CreateDirectory(folder);
+			for (int cx = 0; cx < 2; cx++)
+				for (int cz = 0; cz < 2; cz++)
+					for (int cy = 0; cy < 16; cy++) {
+						string[] lines = new string[4096];
+						for (int i = 0; i < 4096; i++) {
+							int x = cx * 16 + i / 256, y = i / 16 % 16, z = cz * 16 + i % 16;
+							bool island = x >= 12 && x < 20 && z >= 12 && z < 20;
+							lines[i] = cy > 0 || y != 1 ? "-1,0" : island ? "1,0" : "12,0";
+						}
+						File.WriteAllLines(folder + cx + "_" + cy + "_" + cz + ".dat", lines);
+					}
+			Sandbox.PlaySaved(dir, 2);
+			Engine.Frames(20);
+			Assert.Equal(GameState.Playing, GameSetup.gameState);
+			Assert.Equal("Grass", Map.Instance.GetBlock(15, 1, 15).block.GetName());
+			Assert.Empty(Object.FindObjectsOfType<VacaController>());
+		});
+	}
 }
