@@ -515,6 +515,8 @@ public class MapEditor : MonoBehaviour {
 			importFiles = Directory.GetFiles (exportPath);
 			NextImportFile (1);
 		} else {
+			importFiles = new string[0];
+			NextImportFile (1);
 		}
 		importToolSelected = true;
 	}

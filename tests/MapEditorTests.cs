@@ -239,6 +239,21 @@ public class MapEditorTests
 	}
 
 	[Fact]
+	public void ImportWithNothingExportedSaysSoAndBuildsNothing() {
+		Sandbox.OnMainThread(dir => {
+			MapEditor editor = Open(dir);
+			Keys("Alpha4");
+			Assert.EndsWith("import: no files exported", editor.statusBarText.text);
+			Click("Fire1");
+			Keys("V");
+			Assert.EndsWith("import: no files exported", editor.statusBarText.text);
+			bool full;
+			Assert.Equal(7 * 7 * 7 - 1, Count(T - new Vector3i(2, 2, 2), new Vector3i(5, 5, 5), EnumBlocks.Air, out full));
+			Assert.Equal(EnumBlocks.Stone, TypeAt(T));
+		});
+	}
+
+	[Fact]
 	public void TurnedSelectionsStartAtTheAimAndMapBackToTheReference() {
 		Sandbox.OnMainThread(dir => {
 			MapEditor editor = Open(dir);
