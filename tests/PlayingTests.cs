@@ -168,6 +168,28 @@ public class PlayingTests
 	}
 
 	[Fact]
+	public void FromAPoolOneBlockDeepThePlayerSwimsUpAndWalksOutOntoTheBank() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			for (int x = -1; x <= 1; x++) for (int z = 1; z <= 2; z++) {
+				Set(At(x, -2, z), EnumBlocks.Stone);
+				Set(At(x, -1, z), EnumBlocks.Water);
+			}
+			Set(At(0, 0, 5), EnumBlocks.Stone);
+			Set(At(0, 1, 5), EnumBlocks.Stone);
+			P.position = new Vector3(F.x, F.y - 0.6f, F.z + 1.5f);
+			Host.Execute("frames 20");
+			Host.Execute("axis Vertical 1");
+			Host.Execute("button Jump 60");
+			Host.Execute("frames 100");
+			Host.Execute("axis Vertical 0");
+			Host.Execute("frames 20");
+			Assert.InRange(P.position.z, F.z + 3f, F.z + 4.5f);
+			Assert.InRange(P.position.y, F.y + 0.35f, F.y + 0.45f);
+		});
+	}
+
+	[Fact]
 	public void PlacingFollowsBuildersRules() {
 		Sandbox.OnMainThread(dir => {
 			Play(dir, true);
@@ -272,7 +294,8 @@ public class PlayingTests
 			Host.Execute("axis Vertical 0");
 			Host.Execute("frames 40");
 			Assert.InRange(P.position.y, F.y + 3.35f, F.y + 3.45f);
-			Assert.InRange(P.position.z, F.z + 1f, F.z + 3.5f);
+			// On the wall: its far edge is at 3.5, and the controller (radius 0.4) stands on it up to 3.9.
+			Assert.InRange(P.position.z, F.z + 1f, F.z + 3.9f);
 		});
 	}
 

@@ -196,8 +196,8 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
-		// Unity's default is 0.3; here 0, so only a controller given a step climbs one.
-		public float stepOffset = 0f;
+		// Unity's default.
+		public float stepOffset = 0.3f;
 		public bool isGrounded { get; private set; }
 
 		public void Move(Vector3 motion) {
