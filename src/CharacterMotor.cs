@@ -62,6 +62,10 @@ public class CharacterMotor : MonoBehaviour {
 			} else {
 				// avanzar hacia la pared de la escalera sube, alejarse baja
 				verticalSpeed = Vector3.Dot(inputMoveDirection, ladderDir) * climbSpeed;
+				// bajando, no se aleja de la pared hasta tocar el suelo
+				if (verticalSpeed < 0 && !controller.isGrounded) {
+					move -= ladderDir * Vector3.Dot(move, ladderDir);
+				}
 			}
 			climbingUp = verticalSpeed > 0;
 		} else if (inWater) {

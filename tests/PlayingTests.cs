@@ -300,6 +300,28 @@ public class PlayingTests
 	}
 
 	[Fact]
+	public void DownALadderFromTheTopOfAShaftAndHeldThereWhenLetGo() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir, true);
+			// A shaft three deep at z 1, ladders on its far wall, which rises two blocks over the floor.
+			for (int y = -4; y < 2; y++) for (int x = -1; x <= 1; x++) for (int z = 0; z <= 2; z++)
+				if (y < 0 || (x == 0 && z == 2)) Set(At(x, y, z), x == 0 && z == 1 && y > -4 ? EnumBlocks.Ladder : EnumBlocks.Stone);
+			Host.Execute("axis Vertical 1");
+			Host.Execute("frames 40");
+			Assert.InRange(P.position.y, F.y - 0.6f, F.y + 0.6f);
+			Host.Execute("axis Vertical -1");
+			Host.Execute("frames 30");
+			Host.Execute("axis Vertical 0");
+			Host.Execute("frames 10");
+			float y0 = P.position.y;
+			Assert.InRange(y0, F.y - 2.6f, F.y - 0.6f);
+			Assert.InRange(P.position.z, F.z + 0.9f, F.z + 1.15f);
+			Host.Execute("frames 40");
+			Assert.Equal(y0, P.position.y, 2);
+		});
+	}
+
+	[Fact]
 	public void TouchPadsAnswerOnlyInTheirZones() {
 		Sandbox.OnMainThread(dir => {
 			Play(dir, false);
