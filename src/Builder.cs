@@ -86,7 +86,7 @@ public class Builder : MonoBehaviour {
 
 
 			//"casos especiales"
-			if (selectedBlock.GetBlockType () == EnumBlocks.Fuse) {
+			if (selectedBlock != null && selectedBlock.GetBlockType () == EnumBlocks.Fuse) {
 				//explota el TNT
 				if (bd.block.GetBlockType () == EnumBlocks.TNT) {
 					point = GetCursor (true, mousePosition);
@@ -193,7 +193,7 @@ public class Builder : MonoBehaviour {
 			BlockData bd = Map.Instance.GetBlock(worldPosition);
 			
 			if (selectedBlock == null) {
-				put = false;				
+				return;//sin bloque seleccionado no hay nada que poner
 			}
 
 			if (!isNotOccupied && !selectedBlock.IsOccupiable()) {

@@ -35,9 +35,6 @@ public class CanvasLikeRate: MonoBehaviour
 
 	public void RateNever()
 	{
-		// DeleteAll erases every PlayerPrefs key, StarLike included, before RateShowed is written
-		// back.
-		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("RateShowed",1);
 		Analitycs.EnviarPantalla("RateNever");
 		Close();

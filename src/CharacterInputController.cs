@@ -181,9 +181,9 @@ public class CharacterInputController : MonoBehaviour {
 						y = 300;
 					}
 					
-					direccionX = (x - 150f) / (150f / sidestepMaxSpeed);
+					direccionX = (x - 150f) / 150f;
 					joystickX = x-150f;
-					direccionY = (y - 150f) / (150f / forwardMaxSpeed);
+					direccionY = (y - 150f) / 150f;
 					joystickY = y-150f;
 				}
 				else {

@@ -41,17 +41,19 @@ public class CubosScreen : MonoBehaviour
 			{
 				procesar = false;
 			}
-
-			bloqueActual++;
-			SeleccionarBloque();
-			screenshot = true;
+			else
+			{
+				bloqueActual++;
+				SeleccionarBloque();
+				screenshot = true;
+			}
 			
 		}
 	}
 
 	private void ProcesarImagenes()
 	{
-		bloqueActual = 0;
+		bloqueActual = -1;//el primer paso lo lleva al bloque 0
 		procesar = true;
 	}
 

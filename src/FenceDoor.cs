@@ -74,7 +74,7 @@ public class FenceDoor : Prefab
         // Sound plays only while the state is GameState.Playing.
         if (GameSetup.gameState == GameState.Playing)
         {
-            SfxPlayer.Instance.PlaySfx(doorClose);
+            SfxPlayer.Instance.PlaySfx(doorOpen);
         }
         // The leaves turn opposite ways, and Close applies the reverse turns, so an Open followed
         // by a Close leaves both where they started.
@@ -87,7 +87,7 @@ public class FenceDoor : Prefab
     {
         if (GameSetup.gameState == GameState.Playing)
         {
-            SfxPlayer.Instance.PlaySfx(doorOpen);
+            SfxPlayer.Instance.PlaySfx(doorClose);
         }
 
         transform.GetChild(0).Rotate(new Vector3(0, -90, 0));

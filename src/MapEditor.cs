@@ -564,15 +564,16 @@ public class MapEditor : MonoBehaviour {
 		dataString += selectionRendering.selectionSize.z.ToString ();
 		stringBuilder.AppendLine (dataString);
 
+		//punto inicial de lo exportado; el de la copia queda para pegar
+		Vector3i exportInitPoint = new Vector3i (
+			Mathf.RoundToInt (selectionInitPoint.x + 0.5f),
+			Mathf.RoundToInt (selectionInitPoint.y + 0.5f),
+			Mathf.RoundToInt (selectionInitPoint.z + 0.5f));
 		for (int i = 0; i < selectionRendering.actualSelectionSize.x; i++) {
 			for (int j = 0; j < selectionRendering.actualSelectionSize.y; j++) {
 				for (int k = 0; k < selectionRendering.actualSelectionSize.z; k++) {			
-					copiedInitPoint = new Vector3i (
-						Mathf.RoundToInt (selectionInitPoint.x + 0.5f),
-						Mathf.RoundToInt (selectionInitPoint.y + 0.5f),
-						Mathf.RoundToInt (selectionInitPoint.z + 0.5f));
 					Vector3i positionInReferenceSpace = currentPositionToReference (i, j, k, selectionRendering.actualSelectionSize, currentDirection);
-					exportBlocks2 [positionInReferenceSpace.x, positionInReferenceSpace.y, positionInReferenceSpace.z] = Map.Instance.GetBlock (copiedInitPoint + new Vector3i (i, j, k));
+					exportBlocks2 [positionInReferenceSpace.x, positionInReferenceSpace.y, positionInReferenceSpace.z] = Map.Instance.GetBlock (exportInitPoint + new Vector3i (i, j, k));
 				}
 			}
 		}
@@ -648,9 +649,8 @@ public class MapEditor : MonoBehaviour {
 								dataString = dataString + "," + reCom2.x;
 								dataString = dataString + "," + reCom2.y;
 								dataString = dataString + "," + reCom2.z;
-							} else {
-								dataString = (-1) + "," + (0); //No tiene switch
-							}
+							} //si el switch queda fuera, la lámpara va sin switch
+
 						}
 					} else if (blockType == EnumBlocks.GrowingTree) {
 						GrowingTree auxGrowingTree = bData.associatedObject.GetComponent<GrowingTree> ();
@@ -667,8 +667,9 @@ public class MapEditor : MonoBehaviour {
 			using (StreamWriter outputFile = new StreamWriter (exportPath+ exportFileName + ".dat")) {
 				outputFile.Write (data);
 			}
-		} catch (IOException e) {
+		} catch (System.Exception e) {
 			Debug.Log ("entro al catch: " + e.Message);
+			legendText = "No se pudo exportar: " + e.Message;
 		}
 	}
 	void Import () {
@@ -804,6 +805,8 @@ public class MapEditor : MonoBehaviour {
 			int y = int.Parse (auxSplit [1]);
 			int z = int.Parse (auxSplit [2]);
 			selectionRendering.importSelectionSize = new Vector3i (x, y, z);
+		} else {
+			selectionRendering.importSelectionSize = Vector3i.zero; //sin datos no hay nada que importar
 		}
 	}
 

@@ -48,13 +48,14 @@ public class MapSaverFactory {
         {
             try
             {
-                // Replaces any existing chunk file with the whole text; an IOException is
-                // swallowed, so a failed save is silent and the coroutine still completes.
+                // Replaces any existing chunk file with the whole text; an IOException is logged
+                // as an error, as Unity does with one it is not caught.
                 using (StreamWriter sw = new StreamWriter(GameSetup.CurrentWorld.storeID + name))
                     sw.Write(data);
             }
-            catch (IOException)
+            catch (IOException e)
             {
+                Debug.LogError("Chunk " + name + " not saved: " + e.Message);
             }
 
             yield return null;
@@ -114,9 +115,9 @@ public class MapSaverFactory {
         {
             // This read is not guarded, so it throws when the slot has no config.json, as a new
             // slot has before SaveWorld runs.
-            StreamReader reader = new StreamReader(GameSetup.CurrentWorld.storeID + "config.json");
-            JSONNode JsonConfig = JSONNode.Parse(reader.ReadToEnd());
-            reader.Close();
+            JSONNode JsonConfig;
+            using (StreamReader reader = new StreamReader(GameSetup.CurrentWorld.storeID + "config.json"))
+                JsonConfig = JSONNode.Parse(reader.ReadToEnd());
 
             TerrainGenerator.noiseOffset = new Vector2i(JsonConfig["seed"]["x"].AsInt, JsonConfig["seed"]["y"].AsInt);
             WorldGenerator.SizeX = JsonConfig["sizex"].AsInt;

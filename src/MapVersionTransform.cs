@@ -121,8 +121,8 @@ public class MapVersionTransform : MonoBehaviour
         // file is written whichever passes ran.
         using (StreamWriter sw = new StreamWriter(GameSetup.CurrentWorld.storeID + "version.txt"))
         {
-            sw.WriteLine(0);
-            TerrainGenerator.Version = 0;
+            sw.WriteLine(2);
+            TerrainGenerator.Version = 2;
         }
         Complete = true;
         Destroy(this.gameObject, 1f);

@@ -120,7 +120,7 @@ public class StaircaseBuilder : MonoBehaviour
                 if(!onlyLight)
                     BuildFace(cubeFace, cube, blockDirection, localPos, mesh, rotationTimes);
 
-                BuildFaceLight(cubeFace, worldPos, mesh, rotationTimes);
+                BuildFaceLight(cubeFace, worldPos, mesh, rotationTimes, vertices);
             }
 
             // This compares the unturned direction, so the extra case matches only the Front row,
@@ -130,7 +130,7 @@ public class StaircaseBuilder : MonoBehaviour
                 if (!onlyLight)
                     BuildFaceAbove(cubeFace, cube, blockDirection, localPos, mesh, rotationTimes);
 
-                BuildFaceLight(cubeFace, worldPos, mesh, rotationTimes);
+                BuildFaceLight(cubeFace, worldPos, mesh, rotationTimes, verticesAbove);
 
             }
         }
@@ -156,7 +156,7 @@ public class StaircaseBuilder : MonoBehaviour
         int index = (int)face;
         mesh.AddFaceIndices(cube.GetAtlasID());
         mesh.AddVertices(RotateFaceCounterClockwise(vertices[index], rotationTimes), localPos);
-        mesh.AddNormals(normals[index]);
+        mesh.AddNormals(normals[(int)RotateFacesIndexCounterClockwise(face, rotationTimes)]);
 
         // Texture coordinates are looked up for the face the quad now sits on; for example, Front
         // with one turn uses Left. The last argument is false here and true in BuildFaceAbove.
@@ -174,29 +174,29 @@ public class StaircaseBuilder : MonoBehaviour
         int index = (int)face;
         mesh.AddFaceIndices(cube.GetAtlasID());
         mesh.AddVertices(RotateFaceCounterClockwise(verticesAbove[index], rotationTimes ), localPos );
-        mesh.AddNormals(normals[index]);
+        mesh.AddNormals(normals[(int)RotateFacesIndexCounterClockwise(face, rotationTimes)]);
 
         mesh.AddTexCoords(cube.GetFaceUV(RotateFacesIndexCounterClockwise(face, rotationTimes), direction, true));
 
         RotateFaceCounterClockwise(verticesAbove[index], 4 - rotationTimes); //Return back to normal state
     }
 
-    private static void BuildFaceLight(CubeFace face, Vector3i pos, MeshBuilder mesh, int rotationTimes)
+    private static void BuildFaceLight(CubeFace face, Vector3i pos, MeshBuilder mesh, int rotationTimes, Vector3[][] faceVertices)
     {
         int index = (int)face;
-        // rotatedVertices is the same array as vertices[index], so it must be turned back after
-        // sampling.
-        Vector3[] rotatedVertices = RotateFaceCounterClockwise(vertices[index], rotationTimes);
+        // rotatedVertices is the same array as faceVertices[index] (the slab's or the step's), so
+        // it must be turned back after sampling.
+        Vector3[] rotatedVertices = RotateFaceCounterClockwise(faceVertices[index], rotationTimes);
 
         for (int i = 0; i < rotatedVertices.Length; i++)
         {
             // Colours are appended in corner order, one per vertex, to match the quad's four
             // vertices.
-            Color vertexColor = BuildUtils.GetSmoothVertexLight(pos, rotatedVertices[i], face);
+            Color vertexColor = BuildUtils.GetSmoothVertexLight(pos, rotatedVertices[i], RotateFacesIndexCounterClockwise(face, rotationTimes));
             mesh.AddColor(vertexColor);
         }
 
-        RotateFaceCounterClockwise(vertices[index], 4 - rotationTimes); //Return back to normal state
+        RotateFaceCounterClockwise(faceVertices[index], 4 - rotationTimes); //Return back to normal state
     }
 
 
@@ -401,9 +401,7 @@ public class StaircaseBuilder : MonoBehaviour
 
             for (int i = 0; i < 3; i++)
             {
-                array[3] = array[2];
-                array[2] = array[1];
-                array[1] = array[0];
+                array[3 - i] = array[2 - i];
             }
 
             array[0] = prevElement;
@@ -428,9 +426,7 @@ public class StaircaseBuilder : MonoBehaviour
 
             for (int i = 0; i < 3; i++)
             {
-                array[3] = array[2];
-                array[2] = array[1];
-                array[1] = array[0];
+                array[3 - i] = array[2 - i];
             }
 
             array[0] = prevElement;

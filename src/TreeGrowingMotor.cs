@@ -33,6 +33,11 @@ public class TreeGrowingMotor : MonoBehaviour
     /// </summary>
     public static List<Vector3i> chunksToSaveQueue = new List<Vector3i>();
     public static int savedChunksCounter = 0;
+    /// <summary>
+    /// drawPhase coroutines still drawing; the queue is emptied only when none is, so a tree still
+    /// growing keeps its chunks for its own RecomputeChunks.
+    /// </summary>
+    public static int treesDrawing = 0;
 
     private int counter;
 
@@ -41,6 +46,7 @@ public class TreeGrowingMotor : MonoBehaviour
     void Start () 
     {
         temporaryArraysList = new List<bool[][]>();
+        treesDrawing = 0;
     }
     
     void Update () 
@@ -164,14 +170,18 @@ public class TreeGrowingMotor : MonoBehaviour
         List<Vector3i> putBlockPositions = new List<Vector3i>();
 
         counter = 0;
+        treesDrawing += 1;
 
         // arranca en cero para leer el diagrama en sí
         for (int i = 0; i < CurrentPhase.diagram.Length; i++)
         {
 
             // Read before every layer. A StopGrowth call, including one PutBlock makes when the
-            // centre is blocked, therefore leaves all remaining layers undrawn.
-            bool growingFinished = Map.Instance.GetBlock(worldPos).associatedObject.GetComponent<GrowingTree>().growingFinished;
+            // centre is blocked, therefore leaves all remaining layers undrawn, and so does a tree
+            // block broken or replaced during the wait.
+            BlockData treeBlock = Map.Instance.GetBlock(worldPos);
+            bool growingFinished = treeBlock.block == null || treeBlock.block.GetBlockType() != EnumBlocks.GrowingTree
+                || treeBlock.associatedObject.GetComponent<GrowingTree>().growingFinished;
 
             // Si aun sigue creciendo
             if (growingFinished == false)
@@ -320,10 +330,12 @@ public class TreeGrowingMotor : MonoBehaviour
         BlockData currentBlock = Map.Instance.GetBlock(worldPos);
 
         // Reports only if the block at worldPos is still a growing tree.
-        if (currentBlock.block.GetBlockType() == EnumBlocks.GrowingTree)
+        if (currentBlock.block != null && currentBlock.block.GetBlockType() == EnumBlocks.GrowingTree)
         {
             currentBlock.associatedObject.GetComponent<GrowingTree>().PhaseDrawingResponse(phase, putBlockPositions);
         }
+
+        treesDrawing -= 1;
 
         // RecomputeChunks runs up to its first yield before SaveChunksWithNewTrees starts. It has
         // already copied the queue by then, so the later Clear does not shorten its loop.
@@ -446,8 +458,9 @@ public class TreeGrowingMotor : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves one queued chunk per frame, then empties the queue and resets the counter. Chunks
-    /// queued during the loop are still reached, because Count is checked again on each pass.
+    /// Saves one queued chunk per frame, then, unless another tree is still drawing, empties the
+    /// queue and resets the counter. Chunks queued during the loop are still reached, because Count
+    /// is checked again on each pass.
     /// </summary>
     IEnumerator SaveChunksWithNewTrees()
     {
@@ -459,9 +472,12 @@ public class TreeGrowingMotor : MonoBehaviour
 
         }
 
-        chunksToSaveQueue.Clear();
-        Debug.Log("Chunks Saved: " + savedChunksCounter + "!");
-        savedChunksCounter = 0;
+        if (treesDrawing == 0)
+        {
+            chunksToSaveQueue.Clear();
+            Debug.Log("Chunks Saved: " + savedChunksCounter + "!");
+            savedChunksCounter = 0;
+        }
 
     }
     #endregion

@@ -204,7 +204,7 @@ public class VacaController : MonoBehaviour
 					}
 				}
 			}
-			if (cant == 4) {
+			if (cant == 8) {
 				walkable = false;
 				break;
 			}
@@ -226,13 +226,15 @@ public class VacaController : MonoBehaviour
 	private Meta EstablecerTarget(Vector3 seekPos){
 		Meta m = new Meta ();
 		int i, j;
+		int intentos = 0;
+		UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
 		while (true) {
-			UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
-			i = UnityEngine.Random.Range (0, gridSize.x - 1);
-			UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
-			j = UnityEngine.Random.Range (0, gridSize.y - 1);
+			i = UnityEngine.Random.Range (0, gridSize.x);
+			j = UnityEngine.Random.Range (0, gridSize.y);
 			float ds = Vector3.Distance(seekPos,nodos[i,j].worldPosition);
-			if (nodos[i,j].walkable && ds > gridSize.x/2)
+			intentos++;
+			//sin nodo lejano, tras recorrer la grilla vale cualquiera caminable
+			if (nodos[i,j].walkable && (ds > gridSize.x/2 || intentos > gridSize.x * gridSize.y))
 				break;
 		}
 		m.worldtarget = nodos [i, j].worldPosition;

@@ -94,6 +94,40 @@ public class BlockTests
 		});
 	}
 
+	[Fact]
+	public void StairsOfEveryFacingFaceOutAndTheStepTakesTheLightOverIt() {
+		Sandbox.OnMainThread(dir => {
+			Sandbox.Play(dir);
+			BlockSet set = Map.Instance.GetBlockSet();
+			Vector3i c = new Vector3i(20, 240, 20);
+			BlockDirection[] facings = { BlockDirection.Z_PLUS, BlockDirection.X_MINUS, BlockDirection.Z_MINUS, BlockDirection.X_PLUS };
+			for (int s = 0; s < 4; s++)
+				Map.Instance.SetBlockAndRecompute(new BlockData(set.GetBlock(EnumBlocks.StonePrism), c + new Vector3i(3 * s, 0, 0), facings[s]), c + new Vector3i(3 * s, 0, 0));
+			// A block behind the step of the stair facing +z shades the step's back corners.
+			Map.Instance.SetBlockAndRecompute(new BlockData(set.GetBlock(EnumBlocks.Stone)), c + new Vector3i(0, 1, -1));
+			Host.Execute("frames 1");
+
+			Mesh mesh = Map.Instance.GetChunk(Chunk.ToChunkPosition(c)).GetChunkRenderer().GetComponent<MeshFilter>().sharedMesh;
+			Vector3[] v = mesh.vertices;
+			for (int s = 0; s < 4; s++) {
+				Vector3 centre = (Vector3)Chunk.ToLocalPosition(c + new Vector3i(3 * s, 0, 0));
+				int[] t = mesh.triangles;
+				int triangles = 0;
+				for (int i = 0; i < t.Length; i += 3) {
+					if (!new[] { t[i], t[i + 1], t[i + 2] }.All(n => Mathf.Abs(v[n].x - centre.x) < 0.6f && Mathf.Abs(v[n].y - centre.y) < 0.6f && Mathf.Abs(v[n].z - centre.z) < 0.6f)) continue;
+					Vector3 a = v[t[i]], b = v[t[i + 1]], d = v[t[i + 2]];
+					Assert.True(Vector3.Dot(Vector3.Cross(b - a, d - a).normalized, mesh.normals[t[i]]) > 0.99f);
+					triangles++;
+				}
+				Assert.Equal(24, triangles);
+			}
+			Vector3 local = (Vector3)Chunk.ToLocalPosition(c);
+			for (int n = 0; n < v.Length; n++)
+				if (mesh.normals[n] == Vector3.up && Mathf.Abs(v[n].y - local.y - 0.5f) < 0.01f && Mathf.Abs(v[n].x - local.x) < 0.6f && Mathf.Abs(v[n].z - local.z) < 0.6f)
+					Assert.Equal(v[n].z < local.z - 0.4f ? 0.75f : 1f, mesh.colors[n].r, 2);
+		});
+	}
+
 	static Block At(Vector3i cell) { return Map.Instance.GetBlock(cell).block; }
 
 	/// <summary>Puts the selected block, or digs, with the camera three cells from cell along from, looking at it.</summary>

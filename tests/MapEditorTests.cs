@@ -141,6 +141,15 @@ public class MapEditorTests
 			Keys("X", "O", "Z", "O", "O");
 			Click("Fire1");
 			Assert.Equal("Selection copied", editor.statusBarText.text);
+			// Exporting another selection leaves what was copied.
+			Vector3i e = T + new Vector3i(10, 0, 0);
+			Set(e, EnumBlocks.Stone);
+			AimAt(e, 0);
+			Keys("Alpha3");
+			Click("Fire1");
+			Host.Execute("type MapEditor(Clone)/Canvas/ExportFileName otra");
+			Click("Fire1");
+			Keys("Alpha1");
 			// Facing +x elsewhere: forward is +x, left is +z.
 			Vector3i u = T + new Vector3i(0, 0, -10);
 			Set(u, EnumBlocks.Stone);
@@ -177,6 +186,8 @@ public class MapEditorTests
 	}
 
 	static readonly string[] House = { "2,1,3", "46,4", "-1,0", "28,0", "88,0", "-1,0", "-1,0" };
+	// The same with a lit lamp whose switch is outside: it keeps its line, with no switch.
+	static readonly string[] HouseAndLamp = { "2,1,3", "46,4", "-1,0", "28,0", "88,0", "80,0,1", "-1,0" };
 
 	[Fact]
 	public void ExportWritesTheSelectionToTheFileNamedAsTyped() {
@@ -194,6 +205,21 @@ public class MapEditorTests
 			Assert.Equal(House, File.ReadAllLines(dir + "/WorldBuild/exported/casa.dat"));
 			Assert.Equal(GameState.Playing, GameSetup.gameState);
 			Assert.DoesNotContain("ExportFileName", Host.Execute("screen"));
+
+			Set(T + Vector3i.left, EnumBlocks.Lamp, BlockDirection.X_MINUS);
+			Lamp lamp = Map.Instance.GetBlock(T + Vector3i.left).associatedObject.GetComponent<Lamp>();
+			lamp.hasSwitch = true;
+			lamp.complementPos = T + new Vector3i(0, 5, 0);
+			Click("Fire1");
+			Host.Execute("type MapEditor(Clone)/Canvas/ExportFileName lampara");
+			Click("Fire1");
+			Assert.Equal(HouseAndLamp, File.ReadAllLines(dir + "/WorldBuild/exported/lampara.dat"));
+			// A file that can't be written is told.
+			Directory.CreateDirectory(dir + "/WorldBuild/exported/otra.dat");
+			Click("Fire1");
+			Host.Execute("type MapEditor(Clone)/Canvas/ExportFileName otra");
+			Click("Fire1");
+			Assert.StartsWith("No se pudo exportar", editor.statusBarText.text);
 		});
 	}
 

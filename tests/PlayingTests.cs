@@ -210,6 +210,11 @@ public class PlayingTests
 			Aim(35, "Fire2");
 			Assert.Equal(EnumBlocks.Ladder, Type(At(0, 0, 1)));
 			Assert.Equal(BlockDirection.Z_PLUS, Map.Instance.GetBlock(At(0, 0, 1)).GetDirection());
+			// With no block selected nothing is put, and nothing fails.
+			Set(At(0, 0, 1), EnumBlocks.Air);
+			Builder.Instance.selectedBlock = null;
+			Aim(60, "Fire2");
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 0, 1)));
 		});
 	}
 
@@ -350,6 +355,10 @@ public class PlayingTests
 			Host.Execute("frames 1");
 			Assert.Equal(0, P.eulerAngles.y, 2);
 			Assert.False(Object.FindObjectsOfType<TouchScroll>().Single(t => t.name == "RotateTouchPad").getPressed());
+			// The joystick pushed fully right gives the sidestep top speed.
+			Host.Execute("touch 0 300 150");
+			Host.Execute("frames 2");
+			Assert.Equal(0.8f, Motor.inputMoveDirection.x, 3);
 		});
 	}
 }

@@ -197,6 +197,34 @@ public class PrefabTests
 			Assert.Equal(EnumBlocks.LightWood, Type(At(0, 2, 2)));
 			Assert.Equal(EnumBlocks.Leaves, Type(At(1, 2, 2)));
 			Assert.Equal(EnumBlocks.Leaves, Type(At(0, 3, 2)));
+
+			// Broken while its next phase is drawn: the layers left are not drawn, and nothing fails.
+			GrowingTrees.counter = tree.posInArray;
+			for (int f = 0; f < 100 && Type(At(1, 3, 2)) != EnumBlocks.Leaves; f++) Host.Execute("frames 1");
+			Set(At(0, 0, 2), EnumBlocks.Air);
+			Host.Execute("frames 60");
+			Assert.Equal(EnumBlocks.Leaves, Type(At(1, 3, 2)));
+			Assert.Equal(EnumBlocks.Air, Type(At(0, 4, 2)));
+		});
+	}
+
+	[Fact]
+	public void TwoTreesDrawnAtOnceBothShowEveryBlock() {
+		Sandbox.OnMainThread(dir => {
+			Play(dir);
+			TreeGrowingMotor motor = Map.Instance.GetComponent<TreeGrowingMotor>();
+			// The first tree ends at some frame of the second one's drawing.
+			for (int d = 0; d < 13; d++) {
+				Vector3i b = new Vector3i(F.x - 26 + 4 * d, 200, F.z), a = b + new Vector3i(0, 0, 16), top = b + new Vector3i(0, 3, 0);
+				Set(b, EnumBlocks.GrowingTree);
+				Set(a, EnumBlocks.GrowingTree);
+				motor.drawCurrentPhase(b, 2);
+				Host.Execute("frames " + d);
+				motor.drawCurrentPhase(a, 1);
+				Host.Execute("frames 40");
+				Assert.Equal(EnumBlocks.Leaves, Type(top));
+				Assert.Contains((Vector3)Chunk.ToLocalPosition(top) + new Vector3(0.5f, 0.5f, 0.5f), Map.Instance.GetChunk(Chunk.ToChunkPosition(top)).GetChunkRenderer().GetComponent<MeshFilter>().sharedMesh.vertices);
+			}
 		});
 	}
 

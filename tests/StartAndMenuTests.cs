@@ -67,9 +67,12 @@ public class StartAndMenuTests
 			Host.Execute("frames 1");
 			Assert.DoesNotContain("Canvas Rate", Host.Execute("screen"));
 			Assert.True(PlayerPrefs.HasKey("RateShowed"));
-			Assert.False(PlayerPrefs.HasKey("StarLike"));
-			Assert.False(PlayerPrefs.HasKey("CantidadInicios"));
-			Assert.DoesNotContain("Canvas Rate", Launch(dir));
+			// Only the prompt's answer is written: the stars and the launch count stay.
+			Assert.Equal(4, PlayerPrefs.GetInt("StarLike"));
+			Assert.Equal(5, PlayerPrefs.GetInt("CantidadInicios"));
+			screen = Launch(dir);
+			Assert.DoesNotContain("Canvas Rate", screen);
+			Assert.DoesNotContain("Canvas Like", Launch(dir));
 		});
 	}
 

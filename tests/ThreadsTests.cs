@@ -39,6 +39,11 @@ public class ThreadsTests
 			Assert.False(worker.IsAlive);
 			Assert.Contains(Debug.Errors, e => e.StartsWith("boom"));
 			Debug.Errors.Clear();
+
+			// A thread given an argument runs with it in safe mode too.
+			object given = null;
+			ThreadsManager.StartThread(arg => given = arg, "slot", ThreadPriority.Normal, true).Join();
+			Assert.Equal("slot", given);
 		});
 	}
 

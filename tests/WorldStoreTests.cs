@@ -53,6 +53,11 @@ public class WorldStoreTests
 			Sandbox.Drain(saver.DeleteWorld(worlds[2]));
 			Assert.False(Directory.Exists(SlotPath(2)));
 			Assert.All(ListWorlds(), w => Assert.True(w.isNew));
+
+			// A chunk that can't be written is told, not passed over.
+			Sandbox.Drain(saver.SaveChunk("3_0_-2.dat", "-1,0"));
+			Assert.Contains(Debug.Errors, e => e.Contains("3_0_-2.dat"));
+			Debug.Errors.Clear();
 		});
 	}
 
@@ -100,8 +105,8 @@ public class WorldStoreTests
 			for (int f = 0; f < 20 && !MapVersionTransform.Complete; f++) Engine.Frame();
 
 			Assert.True(MapVersionTransform.Complete);
-			Assert.Equal(0, TerrainGenerator.Version);
-			Assert.Equal("0", File.ReadAllText(folder + "version.txt").Trim());
+			Assert.Equal(2, TerrainGenerator.Version);
+			Assert.Equal("2", File.ReadAllText(folder + "version.txt").Trim());
 			string[] lines = File.ReadAllLines(folder + "0_0_0.dat");
 			Assert.Equal(4096, lines.Length);
 			Assert.Equal("48,1,1,0", lines[0]);
@@ -118,6 +123,13 @@ public class WorldStoreTests
 			Assert.NotNull(Object.FindObjectOfType<MapVersionTransform>());
 			Engine.Frames(60);
 			Assert.Null(Object.FindObjectOfType<MapVersionTransform>());
+
+			// Converted once: another transform keeps the chunks as they were since saved.
+			File.WriteAllText(folder + "3_0_0.dat", "1,0");
+			new GameObject().AddComponent<MapVersionTransform>();
+			for (int f = 0; f < 20 && !MapVersionTransform.Complete; f++) Engine.Frame();
+			Assert.True(MapVersionTransform.Complete);
+			Assert.Equal("1,0", File.ReadAllText(folder + "3_0_0.dat"));
 		});
 	}
 

@@ -166,11 +166,11 @@ namespace ThreadUnity
 			if (safeMode)
 			{
 				targetThread = new Thread(
-				delegate ()
+				delegate (object parameter)
 				{
 					try
 					{
-						targetMethod(threadParameter);
+						targetMethod(parameter);
 					}
 					catch (Exception e)
 					{
