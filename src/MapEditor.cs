@@ -650,7 +650,6 @@ public class MapEditor : MonoBehaviour {
 								dataString = dataString + "," + reCom2.y;
 								dataString = dataString + "," + reCom2.z;
 							} //si el switch queda fuera, la lámpara va sin switch
-
 						}
 					} else if (blockType == EnumBlocks.GrowingTree) {
 						GrowingTree auxGrowingTree = bData.associatedObject.GetComponent<GrowingTree> ();

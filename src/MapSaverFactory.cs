@@ -49,7 +49,7 @@ public class MapSaverFactory {
             try
             {
                 // Replaces any existing chunk file with the whole text; an IOException is logged
-                // as an error, as Unity does with one it is not caught.
+                // as an error, as Unity logs one that is not caught.
                 using (StreamWriter sw = new StreamWriter(GameSetup.CurrentWorld.storeID + name))
                     sw.Write(data);
             }
