@@ -3,7 +3,7 @@
  * half-height slab and an upper half-height step. Each part is described by six four-corner faces
  * held in static tables. The block's facing sets a number of quarter turns. Each face row is
  * turned in place by that many turns, handed to the mesh, then turned back, so the shared tables
- * are unrotated between uses. Texture coordinates come from the block for the face the turned quad
+ * are unrotated between uses. Normals and texture coordinates are those of the face the turned quad
  * now occupies, and one smoothed light colour is appended per corner. A separate overload builds
  * an unturned, white-lit mesh at the origin from the block alone.
  */
@@ -154,13 +154,14 @@ public class StaircaseBuilder : MonoBehaviour
     private static void BuildFace(CubeFace face, StaircaseBlock cube, BlockDirection direction, Vector3 localPos, MeshBuilder mesh, int rotationTimes)
     {
         int index = (int)face;
+        CubeFace turnedFace = RotateFacesIndexCounterClockwise(face, rotationTimes);
         mesh.AddFaceIndices(cube.GetAtlasID());
         mesh.AddVertices(RotateFaceCounterClockwise(vertices[index], rotationTimes), localPos);
-        mesh.AddNormals(normals[(int)RotateFacesIndexCounterClockwise(face, rotationTimes)]);
+        mesh.AddNormals(normals[(int)turnedFace]);
 
-        // Texture coordinates are looked up for the face the quad now sits on; for example, Front
-        // with one turn uses Left. The last argument is false here and true in BuildFaceAbove.
-        mesh.AddTexCoords(cube.GetFaceUV(RotateFacesIndexCounterClockwise(face, rotationTimes), direction, false));
+        // Normals and texture coordinates are those of the face the quad now sits on; for example,
+        // Front with one turn uses Left. The last argument is false here and true in BuildFaceAbove.
+        mesh.AddTexCoords(cube.GetFaceUV(turnedFace, direction, false));
 
         RotateFaceCounterClockwise(vertices[index], 4 - rotationTimes); //Return back to normal state
     }
@@ -172,11 +173,12 @@ public class StaircaseBuilder : MonoBehaviour
     private static void BuildFaceAbove(CubeFace face, StaircaseBlock cube, BlockDirection direction, Vector3 localPos, MeshBuilder mesh, int rotationTimes)
     {
         int index = (int)face;
+        CubeFace turnedFace = RotateFacesIndexCounterClockwise(face, rotationTimes);
         mesh.AddFaceIndices(cube.GetAtlasID());
         mesh.AddVertices(RotateFaceCounterClockwise(verticesAbove[index], rotationTimes ), localPos );
-        mesh.AddNormals(normals[(int)RotateFacesIndexCounterClockwise(face, rotationTimes)]);
+        mesh.AddNormals(normals[(int)turnedFace]);
 
-        mesh.AddTexCoords(cube.GetFaceUV(RotateFacesIndexCounterClockwise(face, rotationTimes), direction, true));
+        mesh.AddTexCoords(cube.GetFaceUV(turnedFace, direction, true));
 
         RotateFaceCounterClockwise(verticesAbove[index], 4 - rotationTimes); //Return back to normal state
     }
@@ -187,12 +189,13 @@ public class StaircaseBuilder : MonoBehaviour
         // rotatedVertices is the same array as faceVertices[index] (the slab's or the step's), so
         // it must be turned back after sampling.
         Vector3[] rotatedVertices = RotateFaceCounterClockwise(faceVertices[index], rotationTimes);
+        CubeFace turnedFace = RotateFacesIndexCounterClockwise(face, rotationTimes);
 
         for (int i = 0; i < rotatedVertices.Length; i++)
         {
             // Colours are appended in corner order, one per vertex, to match the quad's four
             // vertices.
-            Color vertexColor = BuildUtils.GetSmoothVertexLight(pos, rotatedVertices[i], RotateFacesIndexCounterClockwise(face, rotationTimes));
+            Color vertexColor = BuildUtils.GetSmoothVertexLight(pos, rotatedVertices[i], turnedFace);
             mesh.AddColor(vertexColor);
         }
 

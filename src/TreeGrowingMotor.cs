@@ -37,7 +37,7 @@ public class TreeGrowingMotor : MonoBehaviour
     /// drawPhase coroutines still drawing; the queue is emptied only when none is, so a tree still
     /// growing keeps its chunks for its own RecomputeChunks.
     /// </summary>
-    public static int treesDrawing = 0;
+    private static int treesDrawing = 0;
 
     private int counter;
 

@@ -108,22 +108,22 @@ public class BlockTests
 			Host.Execute("frames 1");
 
 			Mesh mesh = Map.Instance.GetChunk(Chunk.ToChunkPosition(c)).GetChunkRenderer().GetComponent<MeshFilter>().sharedMesh;
-			Vector3[] v = mesh.vertices;
+			Vector3[] v = mesh.vertices, normals = mesh.normals;
+			int[] t = mesh.triangles;
 			for (int s = 0; s < 4; s++) {
 				Vector3 centre = (Vector3)Chunk.ToLocalPosition(c + new Vector3i(3 * s, 0, 0));
-				int[] t = mesh.triangles;
 				int triangles = 0;
 				for (int i = 0; i < t.Length; i += 3) {
 					if (!new[] { t[i], t[i + 1], t[i + 2] }.All(n => Mathf.Abs(v[n].x - centre.x) < 0.6f && Mathf.Abs(v[n].y - centre.y) < 0.6f && Mathf.Abs(v[n].z - centre.z) < 0.6f)) continue;
 					Vector3 a = v[t[i]], b = v[t[i + 1]], d = v[t[i + 2]];
-					Assert.True(Vector3.Dot(Vector3.Cross(b - a, d - a).normalized, mesh.normals[t[i]]) > 0.99f);
+					Assert.True(Vector3.Dot(Vector3.Cross(b - a, d - a).normalized, normals[t[i]]) > 0.99f);
 					triangles++;
 				}
 				Assert.Equal(24, triangles);
 			}
 			Vector3 local = (Vector3)Chunk.ToLocalPosition(c);
 			for (int n = 0; n < v.Length; n++)
-				if (mesh.normals[n] == Vector3.up && Mathf.Abs(v[n].y - local.y - 0.5f) < 0.01f && Mathf.Abs(v[n].x - local.x) < 0.6f && Mathf.Abs(v[n].z - local.z) < 0.6f)
+				if (normals[n] == Vector3.up && Mathf.Abs(v[n].y - local.y - 0.5f) < 0.01f && Mathf.Abs(v[n].x - local.x) < 0.6f && Mathf.Abs(v[n].z - local.z) < 0.6f)
 					Assert.Equal(v[n].z < local.z - 0.4f ? 0.75f : 1f, mesh.colors[n].r, 2);
 		});
 	}
