@@ -16,7 +16,7 @@ public class SfxPlayer : MonoBehaviour
             // before this getter returns; the prefab must carry an SfxPlayer and an AudioSource.
             if (instance == null)
             {
-                GameObject audioPlayer = (GameObject)GameObject.Instantiate(PrefabList.Load("AudioPlayer"));
+                GameObject.Instantiate(PrefabList.Load("AudioPlayer"));
             }
 
             return instance;
