@@ -118,7 +118,7 @@ public class CharacterInputController : MonoBehaviour {
 			BlockData block = Map.Instance.GetBlock(bedWorldPos + Vector3i.up);
 			BlockData block2 = Map.Instance.GetBlock(bedWorldPos + Vector3i.up + Vector3i.up);
 			if(block.IsEmpty() && block2.IsEmpty()){
-				transform.position = ((Vector3) bedWorldPos) + new Vector3(0f, 1.0f, 0f);
+				transform.position = bedWorldPos + new Vector3(0f, 1.0f, 0f);
 			}
 			TOD.HacerDeDia();
 		}
