@@ -135,10 +135,10 @@ public class VacaController : MonoBehaviour
 		float nodoRadio = controller.radius;
 		float nodoDiametro = nodoRadio * 2;
 		bool walkable;
-	    int res;
+	    int maxY;
 
 		int posx;
-		int posy;
+		int posz;
 		Vector3 seekPos = Vector3.zero - Vector3.right * gridSize.x / 2 - Vector3.forward * gridSize.y / 2;
 		Vector3 realPos = ctrlPos - Vector3.right * gridSize.x / 2 - Vector3.forward * gridSize.y / 2;
 		for (int x = 0; x < gridSize.x; x++) {
@@ -146,24 +146,24 @@ public class VacaController : MonoBehaviour
 				Vector3 seek = seekPos + Vector3.right * (x * nodoDiametro + nodoRadio) + Vector3.forward * (z * nodoDiametro + nodoRadio);
 				Vector3 real = realPos + Vector3.right * (x * nodoDiametro) + Vector3.forward * (z * nodoDiametro);
 				walkable = true;
-				res = Map.Instance.GetMaxY (Mathf.RoundToInt(real.x), Mathf.RoundToInt(real.z));
-				if (res == 0) {
+				maxY = Map.Instance.GetMaxY (Mathf.RoundToInt(real.x), Mathf.RoundToInt(real.z));
+				if (maxY == 0) {
 					walkable = false;
 				} else {
 					posx = Mathf.RoundToInt(real.x);
-					posy = Mathf.RoundToInt(real.z);
+					posz = Mathf.RoundToInt(real.z);
 					if (posx < limX) {
 						walkable = false;
 					} else if (posx > limWidth) {
 						walkable = false;
 					}
-					if (posy < limHeight) {
+					if (posz < limHeight) {
 						walkable = false;
-					} else if (posy > limY) {
+					} else if (posz > limY) {
 						walkable = false;
 					}
 					if (walkable) {
-						walkable = !Map.Instance.GetBlock (posx, res, posy).IsFluid () && Map.Instance.GetBlock (posx, res, posy).block.GetName () != "Leaves";
+						walkable = !Map.Instance.GetBlock (posx, maxY, posz).IsFluid () && Map.Instance.GetBlock (posx, maxY, posz).block.GetName () != "Leaves";
 					}
 					else {
 						walkable = false;
@@ -172,7 +172,7 @@ public class VacaController : MonoBehaviour
 						walkable = NodosVecinos (real);
 					}
 				}
-				real.y = res + ajustador;
+				real.y = maxY + ajustador;
 				nodos[x,z] = new Node(walkable, seek, real, x, z);
 			}
 		}
@@ -191,10 +191,10 @@ public class VacaController : MonoBehaviour
 			for (j = -1; j <=1; j++){
 				if(i!=0 || j!=0){
 					posx = Mathf.RoundToInt(realPos.x + i);
-					posy = Mathf.RoundToInt(realPos.z + j);
-					posz = Map.Instance.GetMaxY (posx, posy);
-					if(posz != 0){
-						if(!Map.Instance.GetBlock(new Vector3i(posx, posz+1, posy)).IsEmpty()){
+					posz = Mathf.RoundToInt(realPos.z + j);
+					posy = Map.Instance.GetMaxY (posx, posz);
+					if(posy != 0){
+						if(!Map.Instance.GetBlock(new Vector3i(posx, posy+1, posz)).IsEmpty()){
 							cant++;
 						}
 						else {
