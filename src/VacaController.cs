@@ -261,10 +261,9 @@ public class VacaController : MonoBehaviour
 
 	}
 	private void AjustarDireccion(Transform pos, Vector3 waypoint){
-		Vector3 p = Quaternion.LookRotation(waypoint - pos.position).eulerAngles;
-		Vector3 qq = pos.rotation.eulerAngles;
-		Quaternion qqq = Quaternion.Euler (qq.x, p.y, qq.z);
-		pos.rotation = qqq;
+		Vector3 haciaWaypoint = Quaternion.LookRotation(waypoint - pos.position).eulerAngles;
+		Vector3 actual = pos.rotation.eulerAngles;
+		pos.rotation = Quaternion.Euler (actual.x, haciaWaypoint.y, actual.z);
 		
 		targetRotation = pos.rotation.eulerAngles;
 		if(prevTargetRotation!= targetRotation){
