@@ -5,9 +5,7 @@
  * first samples three climate fields through GetClimate, then passes them to the threshold cascade
  * in the four-argument overload.
  */
-using UnityEngine;
 using Landscape2;
-using UnityEngine.UI;
 
 class BiomeSelector{
 

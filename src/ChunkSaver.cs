@@ -4,8 +4,6 @@
  * pending chunk.
  */
 using UnityEngine;
-using UnityEngine.UI;
-using SimpleJSON;
 
 public class ChunkSaver : MonoBehaviour {
     public static Vector3i lastModifiedChunkPos;

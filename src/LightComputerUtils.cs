@@ -2,7 +2,6 @@
  * Marks chunk lighting for recomputation after a block change: the block's own chunk always, plus
  * each neighbouring chunk across any face the block touches.
  */
-using UnityEngine;
 
 class LightComputerUtils
 {

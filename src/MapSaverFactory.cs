@@ -7,7 +7,6 @@
  * Every IEnumerator method does all its work before its single yield.
  */
 using SimpleJSON;
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

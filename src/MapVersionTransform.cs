@@ -8,7 +8,6 @@
  * destroys its own GameObject one second later.
  */
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 /*
  * Tags marking which node or value kind follows in binary JSON, numbered 1 to 7.
  */
-using System;
-using SimpleJSON;
 
 namespace SimpleJSON
 {

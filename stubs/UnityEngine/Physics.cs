@@ -5,7 +5,6 @@
  * moves axis by axis and stops at colliders that are not triggers, and reports isGrounded.
  */
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
