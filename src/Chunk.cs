@@ -11,12 +11,12 @@ public class Chunk {
 	/// <summary>
 	/// Indexed [z, y, x] by local position.
 	/// </summary>
-	public BlockData[,,] blocks = new BlockData[16, 16, 16];
+	public BlockData[,,] blocks = new BlockData[SIZE, SIZE, SIZE];
 
 	/// <summary>
 	/// Light of each cell, [z, y, x] as blocks, from 0 to ChunkSunLightComputer.MAX_LIGHT.
 	/// </summary>
-	public byte[,,] light = new byte[16, 16, 16];
+	public byte[,,] light = new byte[SIZE, SIZE, SIZE];
 
 	public Vector3i position;
 	private ChunkRenderer chunkRenderer;
