@@ -67,7 +67,7 @@ class BiomeSelector{
 
         // The base height depends only on continent. For example, continent -0.2 gives -8, and
         // continent 0.5 gives 6.
-        baseLine = (float)continent * 20 - 4;
+        baseLine = continent * 20 - 4;
 
         // Continent is checked first, so ocean, sea and coast ignore height. Each threshold is
         // checked in order, so sea covers (-0.4, -0.1] and coast covers (-0.1, 0].

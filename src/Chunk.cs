@@ -91,7 +91,7 @@ public class Chunk {
 			return "-1,0";
 		}
 		EnumBlocks type = data.block.GetBlockType();
-		string line = (int)type + "," + (int)(byte)data.GetDirection();
+		string line = (int)type + "," + (int)data.GetDirection();
 		if (data.associatedObject == null) {
 			return line;
 		}
