@@ -132,7 +132,7 @@ public class MapEditor : MonoBehaviour {
 		if (inputReading.focus == 0) { //toolBarLeft 
 			statusBarText.text = "Action Toolbar: ";
 
-			switch ((int)inputReading.toolBarLeftFocus) {
+			switch (inputReading.toolBarLeftFocus) {
 			case (int)ToolBarLeftTools.addRemove:
 				statusBarText.text += " add / remove";
 				break;
@@ -162,7 +162,7 @@ public class MapEditor : MonoBehaviour {
 
 		} else if (inputReading.focus == 2) {
 			statusBarText.text = "Selection Toolbar: ";
-			switch ((int)inputReading.toolBarRightFocus) {
+			switch (inputReading.toolBarRightFocus) {
 			case (int)ToolBarRightTools.block:
 				statusBarText.text += " block";
 				break;
@@ -313,9 +313,9 @@ public class MapEditor : MonoBehaviour {
 			int zInit = (int)(selectionInitPoint.z + 0.5f);
 			Vector3i initPoint = new Vector3i (xInit, yInit, zInit);
 			Vector3i selectionSize = new Vector3i (
-				(int)(selectionRendering.actualSelectionSize.x),
-				(int)(selectionRendering.actualSelectionSize.y), 
-				(int)(selectionRendering.actualSelectionSize.z));
+				selectionRendering.actualSelectionSize.x,
+				selectionRendering.actualSelectionSize.y, 
+				selectionRendering.actualSelectionSize.z);
 			newSave = true;
 
 			Vector3i position = Vector3i.zero;
@@ -592,7 +592,7 @@ public class MapEditor : MonoBehaviour {
 						blockType = bData.block.GetBlockType ();
 						bDirection = RotateBlockDirection (currentDirection, bData.GetDirection (), BlockDirection.Z_PLUS);
 					}
-					dataString = (int)blockType + "," + (int)((byte)bDirection);
+					dataString = (int)blockType + "," + (int)bDirection;
 					//Si es una puerta añadir si está abierta
 					//Añadir si está abierta y el sentido
 					if (blockType.ToString ().Length > 3 && blockType.ToString ().Substring (0, 4) == "Door") {
