@@ -625,7 +625,7 @@ public class MapEditor : MonoBehaviour {
 								dataString = dataString + "," + reCom2.y;
 								dataString = dataString + "," + reCom2.z;
 							} else {
-								dataString = (-1) + "," + (int)BlockDirection.Z_PLUS;
+								dataString = (int)EnumBlocks.Air + "," + (int)BlockDirection.Z_PLUS;
 							}
 						}
 					} else if (blockType == EnumBlocks.Lamp) {
