@@ -29,10 +29,8 @@ public class Screenshot : MonoBehaviour
 		if (take)
 		{
 			take = false;
-			int width = 512;
-			int height = 512;
-			width = (int)area.width;
-			height = (int)area.height;
+			int width = (int)area.width;
+			int height = (int)area.height;
 			Texture2D texture = new Texture2D(width, height);
 			texture.ReadPixels(area, 0, 0);
 			texture.Apply();
