@@ -26,8 +26,8 @@ public class CanvasLikeRate: MonoBehaviour
 		// LikeStar4 and stores 4 under StarLike.
 		if (slider.value > 0)
 		{
-			string m_gameEvent = "LikeStar" + (int)slider.value;
-			Analitycs.EnviarPantalla(m_gameEvent);
+			string gameEvent = "LikeStar" + (int)slider.value;
+			Analitycs.EnviarPantalla(gameEvent);
 			PlayerPrefs.SetInt("StarLike",(int)slider.value);
 			Close();
 		}
