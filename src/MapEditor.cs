@@ -234,7 +234,7 @@ public class MapEditor : MonoBehaviour {
 			replaceDescription += " Air x " + UIControl.Instance.fastInventory [0].block.GetName ();
 			break;
 		case 3:
-			replaceDescription += UIControl.Instance.fastInventory [0].block.GetName () +" x Air";;
+			replaceDescription += UIControl.Instance.fastInventory [0].block.GetName () +" x Air";
 			break;
 		default:
 			break;
