@@ -3,8 +3,6 @@
  * and LEAVES codes; the constructor picks the layers for phase numbers 1 to 11, with later phases
  * adding more wood and wider leaf layers.
  */
-using UnityEngine;
-
 public class GrowingTreePhase {
 	
 	public const byte WOOD = 0;	

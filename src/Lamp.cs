@@ -2,8 +2,6 @@
  * Lamp prefab: lights its surroundings while on. A lamp wired to a switch has hasSwitch set and
  * complementPos pointing at the switch's cell.
  */
-using UnityEngine;
-
 public class Lamp : Prefab {
 	public bool on;
 	public bool hasSwitch;

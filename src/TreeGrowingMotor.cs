@@ -7,7 +7,6 @@
  * chunk in a static list. Once drawing ends, RecomputeChunks relights and rebuilds those chunks,
  * and SaveChunksWithNewTrees saves them and empties the list.
  */
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
