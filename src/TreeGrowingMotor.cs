@@ -133,7 +133,7 @@ public class TreeGrowingMotor : MonoBehaviour
 
                     if (!putBLockPositions.Contains(block) && 
                         currentBlockData.block != null && 
-                        currentBlockData.block.GetBlockType() == types[(int)PhaseToCheck.diagram[i][j][k]])
+                        currentBlockData.block.GetBlockType() == types[PhaseToCheck.diagram[i][j][k]])
                     {
                         // Air always succeeds and queues the chunk, but nothing is relit until
                         // RecomputeChunks runs.
@@ -294,7 +294,7 @@ public class TreeGrowingMotor : MonoBehaviour
 
                                                 // Only the centre cell passes center=true, so only a
                                                 // blocked centre can stop growth.
-                                                if (PutBlock(worldPos, newBlockPos, types[(int)CurrentPhase.diagram[i][zMiddle + zIndex][xMiddle + xIndex]], center))
+                                                if (PutBlock(worldPos, newBlockPos, types[CurrentPhase.diagram[i][zMiddle + zIndex][xMiddle + xIndex]], center))
                                                 {
                                                     temporaryArraysList[currentTempArrayIndex][zMiddle + zIndex][xMiddle + xIndex] = true;
                                                     putBlockPositions.Add(newBlockPos);
