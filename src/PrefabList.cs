@@ -16,9 +16,9 @@ public static class PrefabList
 			return prefabs[name];
 		}
 		
-		GameObject obj = (GameObject)Resources.Load(name);
-		prefabs.Add(name,obj);
+		GameObject prefab = (GameObject)Resources.Load(name);
+		prefabs.Add(name,prefab);
 		
-		return obj;
+		return prefab;
 	}
 }
