@@ -101,10 +101,10 @@ public class TreeGrowingMotor : MonoBehaviour
 
     /// <summary>
     /// Walks the phase's diagram at the same offsets drawPhase uses. It turns a cell to Air when it
-    /// holds the type the diagram gives there and its position is not in putBLockPositions, so
+    /// holds the type the diagram gives there and its position is not in putBlockPositions, so
     /// blocks the newer phase placed survive.
     /// </summary>
-    public void RemovePreviousPhase(Vector3i worldPos, int phase, List<Vector3i> putBLockPositions)
+    public void RemovePreviousPhase(Vector3i worldPos, int phase, List<Vector3i> putBlockPositions)
     {
         GrowingTreePhase PhaseToCheck = new GrowingTreePhase(phase);
         int yIndex = 1;
@@ -131,7 +131,7 @@ public class TreeGrowingMotor : MonoBehaviour
 
                     BlockData currentBlockData = Map.Instance.GetBlock(block);
 
-                    if (!putBLockPositions.Contains(block) && 
+                    if (!putBlockPositions.Contains(block) && 
                         currentBlockData.block != null && 
                         currentBlockData.block.GetBlockType() == types[PhaseToCheck.diagram[i][j][k]])
                     {
