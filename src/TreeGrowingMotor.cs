@@ -7,7 +7,6 @@
  * chunk in a static list. Once drawing ends, RecomputeChunks relights and rebuilds those chunks,
  * and SaveChunksWithNewTrees saves them and empties the list.
  */
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -102,10 +101,10 @@ public class TreeGrowingMotor : MonoBehaviour
 
     /// <summary>
     /// Walks the phase's diagram at the same offsets drawPhase uses. It turns a cell to Air when it
-    /// holds the type the diagram gives there and its position is not in putBLockPositions, so
+    /// holds the type the diagram gives there and its position is not in putBlockPositions, so
     /// blocks the newer phase placed survive.
     /// </summary>
-    public void RemovePreviousPhase(Vector3i worldPos, int phase, List<Vector3i> putBLockPositions)
+    public void RemovePreviousPhase(Vector3i worldPos, int phase, List<Vector3i> putBlockPositions)
     {
         GrowingTreePhase PhaseToCheck = new GrowingTreePhase(phase);
         int yIndex = 1;
@@ -132,9 +131,9 @@ public class TreeGrowingMotor : MonoBehaviour
 
                     BlockData currentBlockData = Map.Instance.GetBlock(block);
 
-                    if (!putBLockPositions.Contains(block) && 
+                    if (!putBlockPositions.Contains(block) && 
                         currentBlockData.block != null && 
-                        currentBlockData.block.GetBlockType() == types[(int)PhaseToCheck.diagram[i][j][k]])
+                        currentBlockData.block.GetBlockType() == types[PhaseToCheck.diagram[i][j][k]])
                     {
                         // Air always succeeds and queues the chunk, but nothing is relit until
                         // RecomputeChunks runs.
@@ -295,7 +294,7 @@ public class TreeGrowingMotor : MonoBehaviour
 
                                                 // Only the centre cell passes center=true, so only a
                                                 // blocked centre can stop growth.
-                                                if (PutBlock(worldPos, newBlockPos, types[(int)CurrentPhase.diagram[i][zMiddle + zIndex][xMiddle + xIndex]], center))
+                                                if (PutBlock(worldPos, newBlockPos, types[CurrentPhase.diagram[i][zMiddle + zIndex][xMiddle + xIndex]], center))
                                                 {
                                                     temporaryArraysList[currentTempArrayIndex][zMiddle + zIndex][xMiddle + xIndex] = true;
                                                     putBlockPositions.Add(newBlockPos);
