@@ -46,10 +46,10 @@ public class Door : Prefab
         // code leaves them unmirrored.
         if(newBlock == true)
         {
-            BlockData leftBlock = Map.Instance.GetBlock(pos + getLeftBlockDif(direction));
+            BlockData possibleRightExtension = Map.Instance.GetBlock(pos + getLeftBlockDif(direction));
 
-            if (leftBlock.IsEmpty() == false && leftBlock.block is PrefabBlock && leftBlock.associatedObject.GetComponent<Prefab>() is Door &&
-                leftBlock.associatedObject.GetComponent<Door>().clockwiseOpening == false)
+            if (possibleRightExtension.IsEmpty() == false && possibleRightExtension.block is PrefabBlock && possibleRightExtension.associatedObject.GetComponent<Prefab>() is Door &&
+                possibleRightExtension.associatedObject.GetComponent<Door>().clockwiseOpening == false)
             {
                 SetClockwiseOpening(direction);
             }
