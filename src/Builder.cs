@@ -288,12 +288,12 @@ public class Builder : MonoBehaviour {
 		Vector3i? p1 = GetCursor(true, mousePosition);//el que busca la posición furthest
 		BlockInMap bm1 = Map.Instance.GetBlockInMap((Vector3i)p2); //tomar datos de bm1
 		BlockInMap bm2 = Map.Instance.GetBlockInMap((Vector3i)p1); //tomar datos de bm2
-		int xp1 = (int)bm1.chunkPosition.x * 16 + (int)bm1.localPosition.x;
-		int yp1 = (int)bm1.chunkPosition.y * 16 + (int)bm1.localPosition.y;
-		int zp1 = (int)bm1.chunkPosition.z * 16 + (int)bm1.localPosition.z;
-		int xp2 = (int)bm2.chunkPosition.x * 16 + (int)bm2.localPosition.x;
-		int yp2 = (int)bm2.chunkPosition.y * 16 + (int)bm2.localPosition.y;
-		int zp2 = (int)bm2.chunkPosition.z * 16 + (int)bm2.localPosition.z;
+		int xp1 = bm1.chunkPosition.x * Chunk.SIZE + bm1.localPosition.x;
+		int yp1 = bm1.chunkPosition.y * Chunk.SIZE + bm1.localPosition.y;
+		int zp1 = bm1.chunkPosition.z * Chunk.SIZE + bm1.localPosition.z;
+		int xp2 = bm2.chunkPosition.x * Chunk.SIZE + bm2.localPosition.x;
+		int yp2 = bm2.chunkPosition.y * Chunk.SIZE + bm2.localPosition.y;
+		int zp2 = bm2.chunkPosition.z * Chunk.SIZE + bm2.localPosition.z;
 
 		bool pointLeft = false;
 
