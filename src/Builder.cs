@@ -486,11 +486,11 @@ public class Builder : MonoBehaviour {
 			}
 		}
 		if (selectedBlock.GetBlockType() == EnumBlocks.GrowingTree) {//si el bloque a colocar es un arbol
-			BlockData asdf = Map.Instance.GetBlock((Vector3i)point+Vector3i.down);//puede estar sembrado?
-			if(asdf.block == null){
+			BlockData blockBelow = Map.Instance.GetBlock((Vector3i)point+Vector3i.down);//puede estar sembrado?
+			if(blockBelow.block == null){
 				return false;
 			}else{
-				if(asdf.block.GetBlockGroup() != BlockGroup.Fertil){ //si el espacio inferior es fertil, dejar sembrar,
+				if(blockBelow.block.GetBlockGroup() != BlockGroup.Fertil){ //si el espacio inferior es fertil, dejar sembrar,
 					return false; //de lo contrario no se siembra
 				}
 			}
