@@ -63,7 +63,7 @@ public struct BlockData
             // block, facing, size and newBlock flag.
             associatedObject = ThreadsManager.ExecInMainThreadReturn(() =>
             {
-                GameObject temp = GameObject.Instantiate(PrefabList.Load(prefabName), worldPos, Quaternion.identity) as GameObject;
+                GameObject temp = GameObject.Instantiate(PrefabList.Load(prefabName), worldPos, Quaternion.identity);
     	        temp.transform.parent = Map.Instance.ParentItems.transform;
     	        temp.SetActive(false);
     	        temp.GetComponent<Prefab>().OnStart(prefabBlock, direction, dimensions, newBlock);
@@ -119,8 +119,7 @@ public struct BlockData
 
             return (byte)ThreadsManager.ExecInMainThreadReturn(()=>
             {
-                byte l = temp.associatedObject.GetComponent<Lamp>().on ? temp.block.GetLight() : (byte)0;
-                return l;
+                return temp.associatedObject.GetComponent<Lamp>().on ? temp.block.GetLight() : (byte)0;
             }, false);
         }
         return block.GetLight();
