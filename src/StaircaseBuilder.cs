@@ -115,7 +115,7 @@ public class StaircaseBuilder : MonoBehaviour
             Vector3i nearPos = worldPos + directionDif;
 
             // The turn leaves up unchanged, so the extra case here only ever matches the Top row.
-            if (IsFaceVisible(nearPos) || (Vector3)directionDif == Vector3.up ) //Draw the face both in the front part and the trunk (upper part)
+            if (IsFaceVisible(nearPos) || directionDif == Vector3.up ) //Draw the face both in the front part and the trunk (upper part)
             {
                 if(!onlyLight)
                     BuildFace(cubeFace, cube, blockDirection, localPos, mesh, rotationTimes);
@@ -125,7 +125,7 @@ public class StaircaseBuilder : MonoBehaviour
 
             // This compares the unturned direction, so the extra case matches only the Front row,
             // which is the riser of the step.
-            if (IsFaceVisible(nearPos) || (Vector3)directions[i] == Vector3.forward) //Draw the face both in the front part and the trunk (upper part)
+            if (IsFaceVisible(nearPos) || directions[i] == Vector3.forward) //Draw the face both in the front part and the trunk (upper part)
             {
                 if (!onlyLight)
                     BuildFaceAbove(cubeFace, cube, blockDirection, localPos, mesh, rotationTimes);
@@ -219,7 +219,7 @@ public class StaircaseBuilder : MonoBehaviour
             mesh.AddNormals(normals[index]);
             Vector2[] coords = cube.GetFaceUV((CubeFace)index, BlockDirection.Z_PLUS, false);
             mesh.AddTexCoords(coords);
-            mesh.AddFaceColor(new Color(1f, 1f, 1f, 1f));
+            mesh.AddFaceColor(Color.white);
 
             coords = cube.GetFaceUV((CubeFace)index, BlockDirection.Z_PLUS, true);
 
@@ -227,7 +227,7 @@ public class StaircaseBuilder : MonoBehaviour
             mesh.AddVertices(verticesAbove[index], Vector3.zero);
             mesh.AddNormals(normals[index]);
             mesh.AddTexCoords(coords);
-            mesh.AddFaceColor(new Color(1f, 1f, 1f, 1f));
+            mesh.AddFaceColor(Color.white);
         }
 
         return (mesh);
@@ -313,8 +313,8 @@ public class StaircaseBuilder : MonoBehaviour
             }
         }
 
-        point.x = newX - .5f; ;
-        point.z = newZ - .5f; ;
+        point.x = newX - .5f;
+        point.z = newZ - .5f;
 
         return point;
     }
