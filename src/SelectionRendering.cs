@@ -145,30 +145,30 @@ public class SelectionRendering : MonoBehaviour {
 			// The axes named by the toolbar index are snapped to the chunk's lowest edge:
 			// chunkPosition.x = 2 gives 2 * 16 - 0.5 = 31.5. All other axes stay on the aimed
 			// block, and index 0 snaps nothing.
-			x = block.chunkPosition.x * 16f - 0.5f;
+			x = block.chunkPosition.x * Chunk.SIZE - 0.5f;
 		}
 		if (inputReading.toolBarRightFocus == 3) {
-			z = block.chunkPosition.z * 16f - 0.5f;
+			z = block.chunkPosition.z * Chunk.SIZE - 0.5f;
 		}
 		if(inputReading.toolBarRightFocus == 1) {
-			y = block.chunkPosition.y * 16f - 0.5f;
+			y = block.chunkPosition.y * Chunk.SIZE - 0.5f;
 		}
 		if (inputReading.toolBarRightFocus == 4 ) {
-			x = block.chunkPosition.x * 16f - 0.5f;
-			z = block.chunkPosition.z * 16f - 0.5f;
+			x = block.chunkPosition.x * Chunk.SIZE - 0.5f;
+			z = block.chunkPosition.z * Chunk.SIZE - 0.5f;
 		}
 		if(inputReading.toolBarRightFocus == 5) {
-			x = block.chunkPosition.x * 16f - 0.5f;
-			y = block.chunkPosition.y * 16f - 0.5f;
+			x = block.chunkPosition.x * Chunk.SIZE - 0.5f;
+			y = block.chunkPosition.y * Chunk.SIZE - 0.5f;
 		}
 		if(inputReading.toolBarRightFocus == 6) {
-			z = block.chunkPosition.z * 16f - 0.5f;
-			y = block.chunkPosition.y * 16f - 0.5f;
+			z = block.chunkPosition.z * Chunk.SIZE - 0.5f;
+			y = block.chunkPosition.y * Chunk.SIZE - 0.5f;
 		}
 		if(inputReading.toolBarRightFocus == 7) {
-			x = block.chunkPosition.x * 16f - 0.5f;
-			y = block.chunkPosition.y * 16f - 0.5f;
-			z = block.chunkPosition.z * 16f - 0.5f;
+			x = block.chunkPosition.x * Chunk.SIZE - 0.5f;
+			y = block.chunkPosition.y * Chunk.SIZE - 0.5f;
+			z = block.chunkPosition.z * Chunk.SIZE - 0.5f;
 		}
 
 		mapEditor.selectionInitPoint = new Vector3 (x, y, z);
