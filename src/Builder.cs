@@ -288,12 +288,12 @@ public class Builder : MonoBehaviour {
 		Vector3i? p1 = GetCursor(true, mousePosition);//el que busca la posición furthest
 		BlockInMap bm1 = Map.Instance.GetBlockInMap((Vector3i)p2); //tomar datos de bm1
 		BlockInMap bm2 = Map.Instance.GetBlockInMap((Vector3i)p1); //tomar datos de bm2
-		int xp1 = (int)bm1.chunkPosition.x * 16 + (int)bm1.localPosition.x;
-		int yp1 = (int)bm1.chunkPosition.y * 16 + (int)bm1.localPosition.y;
-		int zp1 = (int)bm1.chunkPosition.z * 16 + (int)bm1.localPosition.z;
-		int xp2 = (int)bm2.chunkPosition.x * 16 + (int)bm2.localPosition.x;
-		int yp2 = (int)bm2.chunkPosition.y * 16 + (int)bm2.localPosition.y;
-		int zp2 = (int)bm2.chunkPosition.z * 16 + (int)bm2.localPosition.z;
+		int xp1 = bm1.chunkPosition.x * Chunk.SIZE + bm1.localPosition.x;
+		int yp1 = bm1.chunkPosition.y * Chunk.SIZE + bm1.localPosition.y;
+		int zp1 = bm1.chunkPosition.z * Chunk.SIZE + bm1.localPosition.z;
+		int xp2 = bm2.chunkPosition.x * Chunk.SIZE + bm2.localPosition.x;
+		int yp2 = bm2.chunkPosition.y * Chunk.SIZE + bm2.localPosition.y;
+		int zp2 = bm2.chunkPosition.z * Chunk.SIZE + bm2.localPosition.z;
 
 		bool pointLeft = false;
 
@@ -486,11 +486,11 @@ public class Builder : MonoBehaviour {
 			}
 		}
 		if (selectedBlock.GetBlockType() == EnumBlocks.GrowingTree) {//si el bloque a colocar es un arbol
-			BlockData asdf = Map.Instance.GetBlock((Vector3i)point+Vector3i.down);//puede estar sembrado?
-			if(asdf.block == null){
+			BlockData blockBelow = Map.Instance.GetBlock((Vector3i)point+Vector3i.down);//puede estar sembrado?
+			if(blockBelow.block == null){
 				return false;
 			}else{
-				if(asdf.block.GetBlockGroup() != BlockGroup.Fertil){ //si el espacio inferior es fertil, dejar sembrar,
+				if(blockBelow.block.GetBlockGroup() != BlockGroup.Fertil){ //si el espacio inferior es fertil, dejar sembrar,
 					return false; //de lo contrario no se siembra
 				}
 			}
