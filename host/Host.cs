@@ -152,7 +152,7 @@ public static class Host
 			RaycastHit hit;
 			if (Physics.Raycast(cam.ScreenPointToRay(new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0)), out hit, 100f)) {
 				Vector3i block = new Vector3i(hit.point - hit.normal * 0.5f);
-				string kind = Map.Instance != null ? Map.Instance.GetBlock(block).block.GetBlockType().ToString() : hit.collider.name;
+				string kind = (Map.Instance != null ? Map.Instance.GetBlock(block).block?.GetBlockType().ToString() : null) ?? hit.collider.name;
 				sb.AppendLine("aim " + kind + " at " + block);
 			} else {
 				sb.AppendLine("aim nothing");
